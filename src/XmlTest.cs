@@ -1,0 +1,14 @@
+using System.Xml.Serialization;
+
+namespace telriLio
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    internal class XmlTest
+    {
+        public XmlTest()
+        {
+        }
+    }
+}
