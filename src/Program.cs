@@ -45,8 +45,8 @@ namespace telriLio
 
 		private static void GenerateDlls(string inputPath, string outputPath)
 		{
-			// A missing input folder ends the command without output or message.
-			if (!Directory.Exists(inputPath))
+			// A missing translation file ends the command without output or message.
+			if (!File.Exists(inputPath))
 				return;
 
 			var lh = new LocalizatorHelper(inputPath);
@@ -480,9 +480,10 @@ namespace telriLio
 
         public virtual void RemoveFromDocument()
         {
-            if (this.Parent != null)
+            // The XML parent is used, since an assembly has no Parent in the tree.
+            if (SeedNode.ParentNode != null)
             {
-                this.Parent.SeedNode.RemoveChild(SeedNode);
+                SeedNode.ParentNode.RemoveChild(SeedNode);
             }
         }
 

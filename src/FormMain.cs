@@ -1,0 +1,714 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using telriLio.Properties;
+
+namespace telriLio
+{
+    /// <summary>
+    /// Main window: opens a translation document, shows its assemblies, files, groups and strings
+    /// in a tree, and edits the selected string and the document's properties.
+    /// </summary>
+    public class FormMain : Form
+    {
+        private LocalizatorHelper lh;
+        private TreeNode selectedNode;
+        // Set while the controls are filled from the document, so their change events do not
+        // write the same values back.
+        private bool updatingControls;
+
+        public FormMain()
+        {
+            this.InitializeComponent();
+            this.ShowString(null);
+        }
+
+        /// <summary>
+        /// Makes the given document the open one and shows it.
+        /// </summary>
+        internal void SetDocument(LocalizatorHelper helper)
+        {
+            lh = helper;
+            selectedNode = null;
+            updatingControls = true;
+            textLanguage.Text = lh.Language;
+            textCopyright.Text = lh.Copyright;
+            comboDocumentType.SelectedIndex = lh.IsWebDocument ? 1 : 0;
+            updatingControls = false;
+            groupDocument.Enabled = true;
+            this.Text = "telriLio - " + lh.LoadedXmlFilePath;
+            FillTree();
+            ShowString(null);
+        }
+
+        internal void OpenXml(string path)
+        {
+            SetDocument(new LocalizatorHelper(path));
+            Settings.Default.last_used_xml_file = path;
+            Settings.Default.Save();
+        }
+
+        internal void SaveXml(string path)
+        {
+            CommitTranslation();
+            lh.SaveXML(path);
+            this.Text = "telriLio - " + path;
+        }
+
+        private void FillTree()
+        {
+            treeView.BeginUpdate();
+            treeView.Nodes.Clear();
+            foreach (ResourceAssembly asm in lh.GetAssembliesSorted())
+            {
+                TreeNode asmNode = treeView.Nodes.Add(asm.NameInTree);
+                asmNode.Tag = asm;
+                foreach (ResourceFile rf in asm.GetResourceFilesSorted())
+                {
+                    TreeNode rfNode = asmNode.Nodes.Add(rf.NameInTree);
+                    rfNode.Tag = rf;
+                    foreach (ResourceStringGroup group in ResourceStringGroup.SortIntoGroups(rf.ResourceStrings.ToList(), ResourceStringGroup.ProbedPropertyEn.Translation, checkShowNonText.Checked))
+                    {
+                        GroupNode groupNode = new GroupNode(group.GroupName, group.ResourceStrings);
+                        TreeNode gNode = rfNode.Nodes.Add(groupNode.NameInTree);
+                        gNode.Tag = groupNode;
+                        foreach (ResourceString rs in groupNode.ResourceStrings)
+                        {
+                            TreeNode rsNode = gNode.Nodes.Add(rs.NameInTree);
+                            rsNode.Tag = rs;
+                            MarkNode(rsNode);
+                        }
+                    }
+                }
+            }
+            treeView.EndUpdate();
+        }
+
+        /// <summary>
+        /// Untranslated strings are drawn in red.
+        /// </summary>
+        private void MarkNode(TreeNode node)
+        {
+            node.ForeColor = ((ResourceString)node.Tag).IsTranslated == false ? Color.Red : SystemColors.WindowText;
+        }
+
+        private void ShowString(ResourceString rs)
+        {
+            updatingControls = true;
+            groupString.Enabled = rs != null;
+            textKey.Text = rs?.Key;
+            textOriginal.Text = rs?.Value;
+            labelEnglish.Visible = textEnglish.Visible = rs != null && rs.HasEnglish;
+            textEnglish.Text = rs?.English;
+            labelOldTranslation.Visible = textOldTranslation.Visible = rs != null && rs.HasOldTranslation;
+            textOldTranslation.Text = rs?.OldTranslation;
+            textTranslation.Text = rs?.Translation;
+            checkNoTranslationNeeded.Checked = rs != null && !rs.IsTranslationNeeded;
+            listSuggestions.Items.Clear();
+            if (rs != null)
+            {
+                listSuggestions.Items.AddRange(lh.FindSuggestions(rs.Value).ToArray());
+            }
+            updatingControls = false;
+        }
+
+        /// <summary>
+        /// Stores a changed translation of the selected string and runs the per-string checks on
+        /// it.
+        /// </summary>
+        internal void CommitTranslation()
+        {
+            ResourceString rs = selectedNode?.Tag as ResourceString;
+            if (rs == null || textTranslation.Text == (rs.Translation ?? string.Empty))
+            {
+                return;
+            }
+            lh.RemoveFromSuggestions(rs);
+            rs.Translation = textTranslation.Text;
+            lh.AddToSuggestions(rs);
+            MarkNode(selectedNode);
+            lh.RunShortcutAssistantCheck(rs, true);
+            lh.RunSafeUrlAssistantCheck(rs);
+            if (LocalizatorHelper.HasDifferentTrailingSpaces(rs))
+            {
+                MessageBox.Show("The translation and the original differ in leading or trailing spaces.", "Trailing Spaces Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
+        private void openToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.Filter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
+            openFileDialog.FileName = Settings.Default.last_used_xml_file;
+            if (openFileDialog.ShowDialog(this) == DialogResult.OK)
+            {
+                OpenXml(openFileDialog.FileName);
+            }
+        }
+
+        private void saveToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (lh == null)
+            {
+                return;
+            }
+            if (String.IsNullOrEmpty(lh.LoadedXmlFilePath))
+            {
+                saveAsToolStripMenuItem_Click(sender, e);
+                return;
+            }
+            SaveXml(lh.LoadedXmlFilePath);
+        }
+
+        private void saveAsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (lh == null)
+            {
+                return;
+            }
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Filter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
+            saveFileDialog.FileName = lh.LoadedXmlFilePath;
+            if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
+            {
+                SaveXml(saveFileDialog.FileName);
+                Settings.Default.last_used_xml_file = saveFileDialog.FileName;
+                Settings.Default.Save();
+            }
+        }
+
+        private void treeView_BeforeSelect(object sender, TreeViewCancelEventArgs e)
+        {
+            CommitTranslation();
+        }
+
+        private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            selectedNode = e.Node;
+            ShowString(e.Node.Tag as ResourceString);
+        }
+
+        private void checkShowNonText_CheckedChanged(object sender, EventArgs e)
+        {
+            if (lh == null)
+            {
+                return;
+            }
+            CommitTranslation();
+            selectedNode = null;
+            FillTree();
+            ShowString(null);
+        }
+
+        private void buttonApply_Click(object sender, EventArgs e)
+        {
+            CommitTranslation();
+        }
+
+        private void buttonUseSuggestion_Click(object sender, EventArgs e)
+        {
+            if (listSuggestions.SelectedItem != null)
+            {
+                textTranslation.Text = (string)listSuggestions.SelectedItem;
+            }
+        }
+
+        private void checkNoTranslationNeeded_CheckedChanged(object sender, EventArgs e)
+        {
+            ResourceString rs = selectedNode?.Tag as ResourceString;
+            if (updatingControls || rs == null)
+            {
+                return;
+            }
+            // Marking a string as not needing translation drops its translation, so it no longer
+            // offers a suggestion.
+            lh.RemoveFromSuggestions(rs);
+            rs.IsTranslationNeeded = !checkNoTranslationNeeded.Checked;
+            MarkNode(selectedNode);
+            ShowString(rs);
+        }
+
+        private void textLanguage_TextChanged(object sender, EventArgs e)
+        {
+            if (!updatingControls)
+            {
+                lh.Language = textLanguage.Text;
+            }
+        }
+
+        private void textCopyright_TextChanged(object sender, EventArgs e)
+        {
+            if (!updatingControls)
+            {
+                lh.Copyright = textCopyright.Text;
+            }
+        }
+
+        private void comboDocumentType_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (!updatingControls)
+            {
+                lh.DocumentType = (string)comboDocumentType.SelectedItem;
+            }
+        }
+
+        private void buttonRemove_Click(object sender, EventArgs e)
+        {
+            TreeNode node = treeView.SelectedNode;
+            ResourceNode resourceNode = node?.Tag as ResourceNode;
+            if (resourceNode == null)
+            {
+                return;
+            }
+            resourceNode.RemoveFromDocument();
+            // The removed string is not committed when the selection moves on.
+            selectedNode = null;
+            node.Remove();
+            ShowString(treeView.SelectedNode?.Tag as ResourceString);
+        }
+
+        #region Windows Form Designer generated code
+
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+        private MenuStrip menuStrip;
+        private ToolStripMenuItem fileToolStripMenuItem;
+        private ToolStripMenuItem openToolStripMenuItem;
+        private ToolStripMenuItem saveToolStripMenuItem;
+        private ToolStripMenuItem saveAsToolStripMenuItem;
+        private TreeView treeView;
+        private CheckBox checkShowNonText;
+        private Button buttonRemove;
+        private GroupBox groupDocument;
+        private Label labelLanguage;
+        private TextBox textLanguage;
+        private Label labelCopyright;
+        private TextBox textCopyright;
+        private Label labelDocumentType;
+        private ComboBox comboDocumentType;
+        private GroupBox groupString;
+        private Label labelKey;
+        private TextBox textKey;
+        private Label labelOriginal;
+        private TextBox textOriginal;
+        private Label labelEnglish;
+        private TextBox textEnglish;
+        private Label labelOldTranslation;
+        private TextBox textOldTranslation;
+        private Label labelTranslation;
+        private TextBox textTranslation;
+        private CheckBox checkNoTranslationNeeded;
+        private Button buttonApply;
+        private Label labelSuggestions;
+        private ListBox listSuggestions;
+        private Button buttonUseSuggestion;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.menuStrip = new System.Windows.Forms.MenuStrip();
+            this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.openToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.treeView = new System.Windows.Forms.TreeView();
+            this.checkShowNonText = new System.Windows.Forms.CheckBox();
+            this.buttonRemove = new System.Windows.Forms.Button();
+            this.groupDocument = new System.Windows.Forms.GroupBox();
+            this.labelLanguage = new System.Windows.Forms.Label();
+            this.textLanguage = new System.Windows.Forms.TextBox();
+            this.labelCopyright = new System.Windows.Forms.Label();
+            this.textCopyright = new System.Windows.Forms.TextBox();
+            this.labelDocumentType = new System.Windows.Forms.Label();
+            this.comboDocumentType = new System.Windows.Forms.ComboBox();
+            this.groupString = new System.Windows.Forms.GroupBox();
+            this.labelKey = new System.Windows.Forms.Label();
+            this.textKey = new System.Windows.Forms.TextBox();
+            this.labelOriginal = new System.Windows.Forms.Label();
+            this.textOriginal = new System.Windows.Forms.TextBox();
+            this.labelEnglish = new System.Windows.Forms.Label();
+            this.textEnglish = new System.Windows.Forms.TextBox();
+            this.labelOldTranslation = new System.Windows.Forms.Label();
+            this.textOldTranslation = new System.Windows.Forms.TextBox();
+            this.labelTranslation = new System.Windows.Forms.Label();
+            this.textTranslation = new System.Windows.Forms.TextBox();
+            this.checkNoTranslationNeeded = new System.Windows.Forms.CheckBox();
+            this.buttonApply = new System.Windows.Forms.Button();
+            this.labelSuggestions = new System.Windows.Forms.Label();
+            this.listSuggestions = new System.Windows.Forms.ListBox();
+            this.buttonUseSuggestion = new System.Windows.Forms.Button();
+            this.menuStrip.SuspendLayout();
+            this.groupDocument.SuspendLayout();
+            this.groupString.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // menuStrip
+            // 
+            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.fileToolStripMenuItem});
+            this.menuStrip.Location = new System.Drawing.Point(0, 0);
+            this.menuStrip.Name = "menuStrip";
+            this.menuStrip.Size = new System.Drawing.Size(884, 24);
+            this.menuStrip.TabIndex = 0;
+            // 
+            // fileToolStripMenuItem
+            // 
+            this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.openToolStripMenuItem,
+            this.saveToolStripMenuItem,
+            this.saveAsToolStripMenuItem});
+            this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
+            this.fileToolStripMenuItem.Text = "&File";
+            // 
+            // openToolStripMenuItem
+            // 
+            this.openToolStripMenuItem.Name = "openToolStripMenuItem";
+            this.openToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
+            this.openToolStripMenuItem.Text = "&Open...";
+            this.openToolStripMenuItem.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
+            // 
+            // saveToolStripMenuItem
+            // 
+            this.saveToolStripMenuItem.Name = "saveToolStripMenuItem";
+            this.saveToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S)));
+            this.saveToolStripMenuItem.Text = "&Save";
+            this.saveToolStripMenuItem.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
+            // 
+            // saveAsToolStripMenuItem
+            // 
+            this.saveAsToolStripMenuItem.Name = "saveAsToolStripMenuItem";
+            this.saveAsToolStripMenuItem.Text = "Save &as...";
+            this.saveAsToolStripMenuItem.Click += new System.EventHandler(this.saveAsToolStripMenuItem_Click);
+            // 
+            // treeView
+            // 
+            this.treeView.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left)));
+            this.treeView.HideSelection = false;
+            this.treeView.Location = new System.Drawing.Point(12, 31);
+            this.treeView.Name = "treeView";
+            this.treeView.Size = new System.Drawing.Size(320, 488);
+            this.treeView.TabIndex = 1;
+            this.treeView.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView_BeforeSelect);
+            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
+            // 
+            // checkShowNonText
+            // 
+            this.checkShowNonText.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.checkShowNonText.AutoSize = true;
+            this.checkShowNonText.Location = new System.Drawing.Point(12, 529);
+            this.checkShowNonText.Name = "checkShowNonText";
+            this.checkShowNonText.Size = new System.Drawing.Size(125, 17);
+            this.checkShowNonText.TabIndex = 2;
+            this.checkShowNonText.Text = "Show non-text items";
+            this.checkShowNonText.UseVisualStyleBackColor = true;
+            this.checkShowNonText.CheckedChanged += new System.EventHandler(this.checkShowNonText_CheckedChanged);
+            // 
+            // buttonRemove
+            // 
+            this.buttonRemove.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.buttonRemove.Location = new System.Drawing.Point(257, 525);
+            this.buttonRemove.Name = "buttonRemove";
+            this.buttonRemove.Size = new System.Drawing.Size(75, 23);
+            this.buttonRemove.TabIndex = 3;
+            this.buttonRemove.Text = "Remove";
+            this.buttonRemove.UseVisualStyleBackColor = true;
+            this.buttonRemove.Click += new System.EventHandler(this.buttonRemove_Click);
+            // 
+            // groupDocument
+            // 
+            this.groupDocument.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.groupDocument.Controls.Add(this.labelLanguage);
+            this.groupDocument.Controls.Add(this.textLanguage);
+            this.groupDocument.Controls.Add(this.labelCopyright);
+            this.groupDocument.Controls.Add(this.textCopyright);
+            this.groupDocument.Controls.Add(this.labelDocumentType);
+            this.groupDocument.Controls.Add(this.comboDocumentType);
+            this.groupDocument.Enabled = false;
+            this.groupDocument.Location = new System.Drawing.Point(344, 27);
+            this.groupDocument.Name = "groupDocument";
+            this.groupDocument.Size = new System.Drawing.Size(528, 50);
+            this.groupDocument.TabIndex = 4;
+            this.groupDocument.TabStop = false;
+            this.groupDocument.Text = "Document";
+            // 
+            // labelLanguage
+            // 
+            this.labelLanguage.AutoSize = true;
+            this.labelLanguage.Location = new System.Drawing.Point(6, 22);
+            this.labelLanguage.Name = "labelLanguage";
+            this.labelLanguage.Size = new System.Drawing.Size(58, 13);
+            this.labelLanguage.TabIndex = 0;
+            this.labelLanguage.Text = "Language:";
+            // 
+            // textLanguage
+            // 
+            this.textLanguage.Location = new System.Drawing.Point(70, 19);
+            this.textLanguage.Name = "textLanguage";
+            this.textLanguage.Size = new System.Drawing.Size(60, 20);
+            this.textLanguage.TabIndex = 1;
+            this.textLanguage.TextChanged += new System.EventHandler(this.textLanguage_TextChanged);
+            // 
+            // labelCopyright
+            // 
+            this.labelCopyright.AutoSize = true;
+            this.labelCopyright.Location = new System.Drawing.Point(140, 22);
+            this.labelCopyright.Name = "labelCopyright";
+            this.labelCopyright.Size = new System.Drawing.Size(54, 13);
+            this.labelCopyright.TabIndex = 2;
+            this.labelCopyright.Text = "Copyright:";
+            // 
+            // textCopyright
+            // 
+            this.textCopyright.Location = new System.Drawing.Point(200, 19);
+            this.textCopyright.Name = "textCopyright";
+            this.textCopyright.Size = new System.Drawing.Size(140, 20);
+            this.textCopyright.TabIndex = 3;
+            this.textCopyright.TextChanged += new System.EventHandler(this.textCopyright_TextChanged);
+            // 
+            // labelDocumentType
+            // 
+            this.labelDocumentType.AutoSize = true;
+            this.labelDocumentType.Location = new System.Drawing.Point(350, 22);
+            this.labelDocumentType.Name = "labelDocumentType";
+            this.labelDocumentType.Size = new System.Drawing.Size(34, 13);
+            this.labelDocumentType.TabIndex = 4;
+            this.labelDocumentType.Text = "Type:";
+            // 
+            // comboDocumentType
+            // 
+            this.comboDocumentType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboDocumentType.Items.AddRange(new object[] {
+            "Application",
+            "Web"});
+            this.comboDocumentType.Location = new System.Drawing.Point(390, 19);
+            this.comboDocumentType.Name = "comboDocumentType";
+            this.comboDocumentType.Size = new System.Drawing.Size(121, 21);
+            this.comboDocumentType.TabIndex = 5;
+            this.comboDocumentType.SelectedIndexChanged += new System.EventHandler(this.comboDocumentType_SelectedIndexChanged);
+            // 
+            // groupString
+            // 
+            this.groupString.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.groupString.Controls.Add(this.labelKey);
+            this.groupString.Controls.Add(this.textKey);
+            this.groupString.Controls.Add(this.labelOriginal);
+            this.groupString.Controls.Add(this.textOriginal);
+            this.groupString.Controls.Add(this.labelEnglish);
+            this.groupString.Controls.Add(this.textEnglish);
+            this.groupString.Controls.Add(this.labelOldTranslation);
+            this.groupString.Controls.Add(this.textOldTranslation);
+            this.groupString.Controls.Add(this.labelTranslation);
+            this.groupString.Controls.Add(this.textTranslation);
+            this.groupString.Controls.Add(this.checkNoTranslationNeeded);
+            this.groupString.Controls.Add(this.buttonApply);
+            this.groupString.Controls.Add(this.labelSuggestions);
+            this.groupString.Controls.Add(this.listSuggestions);
+            this.groupString.Controls.Add(this.buttonUseSuggestion);
+            this.groupString.Location = new System.Drawing.Point(344, 83);
+            this.groupString.Name = "groupString";
+            this.groupString.Size = new System.Drawing.Size(528, 465);
+            this.groupString.TabIndex = 5;
+            this.groupString.TabStop = false;
+            this.groupString.Text = "String";
+            // 
+            // labelKey
+            // 
+            this.labelKey.AutoSize = true;
+            this.labelKey.Location = new System.Drawing.Point(6, 22);
+            this.labelKey.Name = "labelKey";
+            this.labelKey.Size = new System.Drawing.Size(28, 13);
+            this.labelKey.TabIndex = 0;
+            this.labelKey.Text = "Key:";
+            // 
+            // textKey
+            // 
+            this.textKey.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.textKey.Location = new System.Drawing.Point(100, 19);
+            this.textKey.Name = "textKey";
+            this.textKey.ReadOnly = true;
+            this.textKey.Size = new System.Drawing.Size(420, 20);
+            this.textKey.TabIndex = 1;
+            // 
+            // labelOriginal
+            // 
+            this.labelOriginal.AutoSize = true;
+            this.labelOriginal.Location = new System.Drawing.Point(6, 48);
+            this.labelOriginal.Name = "labelOriginal";
+            this.labelOriginal.Size = new System.Drawing.Size(45, 13);
+            this.labelOriginal.TabIndex = 2;
+            this.labelOriginal.Text = "Original:";
+            // 
+            // textOriginal
+            // 
+            this.textOriginal.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.textOriginal.Location = new System.Drawing.Point(100, 45);
+            this.textOriginal.Multiline = true;
+            this.textOriginal.Name = "textOriginal";
+            this.textOriginal.ReadOnly = true;
+            this.textOriginal.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.textOriginal.Size = new System.Drawing.Size(420, 60);
+            this.textOriginal.TabIndex = 3;
+            // 
+            // labelEnglish
+            // 
+            this.labelEnglish.AutoSize = true;
+            this.labelEnglish.Location = new System.Drawing.Point(6, 114);
+            this.labelEnglish.Name = "labelEnglish";
+            this.labelEnglish.Size = new System.Drawing.Size(44, 13);
+            this.labelEnglish.TabIndex = 4;
+            this.labelEnglish.Text = "English:";
+            // 
+            // textEnglish
+            // 
+            this.textEnglish.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.textEnglish.Location = new System.Drawing.Point(100, 111);
+            this.textEnglish.Multiline = true;
+            this.textEnglish.Name = "textEnglish";
+            this.textEnglish.ReadOnly = true;
+            this.textEnglish.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.textEnglish.Size = new System.Drawing.Size(420, 45);
+            this.textEnglish.TabIndex = 5;
+            // 
+            // labelOldTranslation
+            // 
+            this.labelOldTranslation.AutoSize = true;
+            this.labelOldTranslation.Location = new System.Drawing.Point(6, 165);
+            this.labelOldTranslation.Name = "labelOldTranslation";
+            this.labelOldTranslation.Size = new System.Drawing.Size(81, 13);
+            this.labelOldTranslation.TabIndex = 6;
+            this.labelOldTranslation.Text = "Old translation:";
+            // 
+            // textOldTranslation
+            // 
+            this.textOldTranslation.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.textOldTranslation.Location = new System.Drawing.Point(100, 162);
+            this.textOldTranslation.Multiline = true;
+            this.textOldTranslation.Name = "textOldTranslation";
+            this.textOldTranslation.ReadOnly = true;
+            this.textOldTranslation.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.textOldTranslation.Size = new System.Drawing.Size(420, 45);
+            this.textOldTranslation.TabIndex = 7;
+            // 
+            // labelTranslation
+            // 
+            this.labelTranslation.AutoSize = true;
+            this.labelTranslation.Location = new System.Drawing.Point(6, 216);
+            this.labelTranslation.Name = "labelTranslation";
+            this.labelTranslation.Size = new System.Drawing.Size(62, 13);
+            this.labelTranslation.TabIndex = 8;
+            this.labelTranslation.Text = "Translation:";
+            // 
+            // textTranslation
+            // 
+            this.textTranslation.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.textTranslation.Location = new System.Drawing.Point(100, 213);
+            this.textTranslation.Multiline = true;
+            this.textTranslation.Name = "textTranslation";
+            this.textTranslation.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.textTranslation.Size = new System.Drawing.Size(420, 80);
+            this.textTranslation.TabIndex = 9;
+            // 
+            // checkNoTranslationNeeded
+            // 
+            this.checkNoTranslationNeeded.AutoSize = true;
+            this.checkNoTranslationNeeded.Location = new System.Drawing.Point(100, 303);
+            this.checkNoTranslationNeeded.Name = "checkNoTranslationNeeded";
+            this.checkNoTranslationNeeded.Size = new System.Drawing.Size(135, 17);
+            this.checkNoTranslationNeeded.TabIndex = 10;
+            this.checkNoTranslationNeeded.Text = "No translation needed";
+            this.checkNoTranslationNeeded.UseVisualStyleBackColor = true;
+            this.checkNoTranslationNeeded.CheckedChanged += new System.EventHandler(this.checkNoTranslationNeeded_CheckedChanged);
+            // 
+            // buttonApply
+            // 
+            this.buttonApply.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonApply.Location = new System.Drawing.Point(445, 299);
+            this.buttonApply.Name = "buttonApply";
+            this.buttonApply.Size = new System.Drawing.Size(75, 23);
+            this.buttonApply.TabIndex = 11;
+            this.buttonApply.Text = "Apply";
+            this.buttonApply.UseVisualStyleBackColor = true;
+            this.buttonApply.Click += new System.EventHandler(this.buttonApply_Click);
+            // 
+            // labelSuggestions
+            // 
+            this.labelSuggestions.AutoSize = true;
+            this.labelSuggestions.Location = new System.Drawing.Point(6, 332);
+            this.labelSuggestions.Name = "labelSuggestions";
+            this.labelSuggestions.Size = new System.Drawing.Size(68, 13);
+            this.labelSuggestions.TabIndex = 12;
+            this.labelSuggestions.Text = "Suggestions:";
+            // 
+            // listSuggestions
+            // 
+            this.listSuggestions.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.listSuggestions.Location = new System.Drawing.Point(100, 332);
+            this.listSuggestions.Name = "listSuggestions";
+            this.listSuggestions.Size = new System.Drawing.Size(420, 95);
+            this.listSuggestions.TabIndex = 13;
+            this.listSuggestions.DoubleClick += new System.EventHandler(this.buttonUseSuggestion_Click);
+            // 
+            // buttonUseSuggestion
+            // 
+            this.buttonUseSuggestion.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonUseSuggestion.Location = new System.Drawing.Point(405, 433);
+            this.buttonUseSuggestion.Name = "buttonUseSuggestion";
+            this.buttonUseSuggestion.Size = new System.Drawing.Size(115, 23);
+            this.buttonUseSuggestion.TabIndex = 14;
+            this.buttonUseSuggestion.Text = "Use suggestion";
+            this.buttonUseSuggestion.UseVisualStyleBackColor = true;
+            this.buttonUseSuggestion.Click += new System.EventHandler(this.buttonUseSuggestion_Click);
+            // 
+            // FormMain
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(884, 560);
+            this.Controls.Add(this.groupString);
+            this.Controls.Add(this.groupDocument);
+            this.Controls.Add(this.buttonRemove);
+            this.Controls.Add(this.checkShowNonText);
+            this.Controls.Add(this.treeView);
+            this.Controls.Add(this.menuStrip);
+            this.MainMenuStrip = this.menuStrip;
+            this.Name = "FormMain";
+            this.Text = "telriLio";
+            this.menuStrip.ResumeLayout(false);
+            this.menuStrip.PerformLayout();
+            this.groupDocument.ResumeLayout(false);
+            this.groupDocument.PerformLayout();
+            this.groupString.ResumeLayout(false);
+            this.groupString.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+        #endregion
+
+    }
+}
