@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using telriLio.Properties;
 
@@ -12,6 +14,7 @@ namespace telriLio
     /// </summary>
     public class FormMain : Form
     {
+        private const string XmlFilter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
         private LocalizatorHelper lh;
         private TreeNode selectedNode;
         // Set while the controls are filled from the document, so their change events do not
@@ -54,6 +57,129 @@ namespace telriLio
             CommitTranslation();
             lh.SaveXML(path);
             this.Text = "telriLio - " + path;
+        }
+
+        /// <summary>
+        /// Runs a tool on the open document, after the pending translation is stored, and shows
+        /// the document again.
+        /// </summary>
+        private void RunOnDocument(Action action)
+        {
+            if (lh == null)
+            {
+                return;
+            }
+            CommitTranslation();
+            action();
+            SetDocument(lh);
+        }
+
+        private string AskFile(string filter, string lastUsed)
+        {
+            using (OpenFileDialog openFileDialog = new OpenFileDialog())
+            {
+                openFileDialog.Filter = filter;
+                openFileDialog.FileName = lastUsed;
+                return openFileDialog.ShowDialog(this) == DialogResult.OK ? openFileDialog.FileName : null;
+            }
+        }
+
+        private string AskFolder(string lastUsed)
+        {
+            using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
+            {
+                folderBrowserDialog.SelectedPath = lastUsed;
+                return folderBrowserDialog.ShowDialog(this) == DialogResult.OK ? folderBrowserDialog.SelectedPath : null;
+            }
+        }
+
+        internal void GenerateXmlFromDll(string path)
+        {
+            SetDocument(new LocalizatorHelper(LocalizatorHelper.GenerateXml(path)));
+        }
+
+        /// <summary>
+        /// Reads the folder's assemblies on a background thread, showing its progress in the status
+        /// bar, and opens the result.
+        /// </summary>
+        internal Thread GenerateXmlFromFolder(string folder)
+        {
+            Thread thread = new Thread(() =>
+            {
+                LocalizatorHelper result = LocalizatorHelper.GenerateBlankXmlFromFolder(folder, null, message => this.Invoke(() => statusLabel.Text = message));
+                this.Invoke(() =>
+                {
+                    if (result != null)
+                    {
+                        SetDocument(result);
+                    }
+                });
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return thread;
+        }
+
+        internal void AddXml(string path)
+        {
+            RunOnDocument(() => lh.Add(path));
+        }
+
+        internal int PatchWithXml(string path)
+        {
+            int patched = 0;
+            RunOnDocument(() => patched = new LocalizatorHelper(path).GetResourceStrings().Count(rs => lh.Patch(rs)));
+            return patched;
+        }
+
+        internal void GenerateResx(string folder)
+        {
+            RunOnDocument(() => lh.GenerateRESX(folder));
+        }
+
+        /// <summary>
+        /// Lists what CheckParametersForDllGeneration finds, then writes the satellite DLLs.
+        /// </summary>
+        internal void GenerateDlls(string folder)
+        {
+            RunOnDocument(() =>
+            {
+                var findings = lh.CheckParametersForDllGeneration();
+                if (findings.Count > 0)
+                {
+                    using (FormTextArea formTextArea = new FormTextArea())
+                    {
+                        formTextArea.RtbText = String.Join(Environment.NewLine, findings);
+                        formTextArea.ShowDialog(this);
+                    }
+                }
+                lh.GenerateDlls(folder);
+            });
+        }
+
+        internal void FillWithAnother(string path, LocalizatorHelper.FillWithAnotherEn variant)
+        {
+            RunOnDocument(() => lh.FillWithAnother(new LocalizatorHelper(path), variant));
+        }
+
+        internal void ApplyRefactoringFile(string path)
+        {
+            RunOnDocument(() =>
+            {
+                using (StreamReader reader = new StreamReader(path))
+                {
+                    lh.ApplyRefactoringFile(reader);
+                }
+            });
+        }
+
+        internal void PatchSourceStrings()
+        {
+            CommitTranslation();
+            using (FormPatchSourceStrings formPatchSourceStrings = new FormPatchSourceStrings(lh.XmlDoc))
+            {
+                formPatchSourceStrings.ShowDialog(this);
+            }
         }
 
         private void FillTree()
@@ -138,12 +264,10 @@ namespace telriLio
 
         private void openToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
-            openFileDialog.FileName = Settings.Default.last_used_xml_file;
-            if (openFileDialog.ShowDialog(this) == DialogResult.OK)
+            string path = AskFile(XmlFilter, Settings.Default.last_used_xml_file);
+            if (path != null)
             {
-                OpenXml(openFileDialog.FileName);
+                OpenXml(path);
             }
         }
 
@@ -168,7 +292,7 @@ namespace telriLio
                 return;
             }
             SaveFileDialog saveFileDialog = new SaveFileDialog();
-            saveFileDialog.Filter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
+            saveFileDialog.Filter = XmlFilter;
             saveFileDialog.FileName = lh.LoadedXmlFilePath;
             if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
             {
@@ -268,6 +392,130 @@ namespace telriLio
             ShowString(treeView.SelectedNode?.Tag as ResourceString);
         }
 
+        private void xmlFromDllToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string path = AskFile("Assemblies (*.dll;*.exe)|*.dll;*.exe|All files (*.*)|*.*", Settings.Default.last_used_dll_file);
+            if (path != null)
+            {
+                Settings.Default.last_used_dll_file = path;
+                Settings.Default.Save();
+                GenerateXmlFromDll(path);
+            }
+        }
+
+        private void xmlFromFolderToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string folder = AskFolder(Settings.Default.last_used_dll_source_folder);
+            if (folder != null)
+            {
+                Settings.Default.last_used_dll_source_folder = folder;
+                Settings.Default.Save();
+                GenerateXmlFromFolder(folder);
+            }
+        }
+
+        private void resxToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string folder = lh == null ? null : AskFolder(Settings.Default.last_used_resx_folder);
+            if (folder != null)
+            {
+                Settings.Default.last_used_resx_folder = folder;
+                Settings.Default.Save();
+                GenerateResx(folder);
+            }
+        }
+
+        private void dllsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string folder = lh == null ? null : AskFolder(Settings.Default.last_used_dll_target_folder);
+            if (folder != null)
+            {
+                Settings.Default.last_used_dll_target_folder = folder;
+                Settings.Default.Save();
+                GenerateDlls(folder);
+            }
+        }
+
+        private void addXmlToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string path = lh == null ? null : AskFile(XmlFilter, null);
+            if (path != null)
+            {
+                AddXml(path);
+            }
+        }
+
+        private void patchWithXmlToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string path = lh == null ? null : AskFile(XmlFilter, null);
+            if (path != null)
+            {
+                int patched = PatchWithXml(path);
+                MessageBox.Show(String.Format("Patched {0} strings.", patched), "Patch with XML", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+        }
+
+        private void askAndFillWithAnother(LocalizatorHelper.FillWithAnotherEn variant)
+        {
+            string path = lh == null ? null : AskFile(XmlFilter, Settings.Default.last_used_en_xml_file);
+            if (path != null)
+            {
+                Settings.Default.last_used_en_xml_file = path;
+                Settings.Default.Save();
+                FillWithAnother(path, variant);
+            }
+        }
+
+        private void exactMatchToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            askAndFillWithAnother(LocalizatorHelper.FillWithAnotherEn.ExactMatch);
+        }
+
+        private void similarToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            askAndFillWithAnother(LocalizatorHelper.FillWithAnotherEn.Similar);
+        }
+
+        private void twoTranslationsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            askAndFillWithAnother(LocalizatorHelper.FillWithAnotherEn.TwoTranslations);
+        }
+
+        private void refactoringToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string path = lh == null ? null : AskFile("All files (*.*)|*.*", null);
+            if (path != null)
+            {
+                ApplyRefactoringFile(path);
+            }
+        }
+
+        private void fillBlankToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            RunOnDocument(() => lh.FillBlankTranslations());
+        }
+
+        private void swapToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            RunOnDocument(() => LocalizatorHelper.SwapEnglishAndTranslation(lh));
+        }
+
+        private void writeReportToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            RunOnDocument(() => lh.RunShortcutAssistantCheck(onlyErrorGroupsToolStripMenuItem.Checked,
+                probeOriginalsToolStripMenuItem.Checked ? ResourceStringGroup.ProbedPropertyEn.Original : ResourceStringGroup.ProbedPropertyEn.Translation,
+                nonTextItemsToolStripMenuItem.Checked));
+        }
+
+        private void patchSourceStringsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (lh == null)
+            {
+                return;
+            }
+            PatchSourceStrings();
+        }
+
         #region Windows Form Designer generated code
 
         /// <summary>
@@ -279,6 +527,31 @@ namespace telriLio
         private ToolStripMenuItem openToolStripMenuItem;
         private ToolStripMenuItem saveToolStripMenuItem;
         private ToolStripMenuItem saveAsToolStripMenuItem;
+        private ToolStripMenuItem generateToolStripMenuItem;
+        private ToolStripMenuItem xmlFromDllToolStripMenuItem;
+        private ToolStripMenuItem xmlFromFolderToolStripMenuItem;
+        private ToolStripMenuItem resxToolStripMenuItem;
+        private ToolStripMenuItem dllsToolStripMenuItem;
+        private ToolStripMenuItem toolsToolStripMenuItem;
+        private ToolStripMenuItem addXmlToolStripMenuItem;
+        private ToolStripMenuItem patchWithXmlToolStripMenuItem;
+        private ToolStripMenuItem fillWithAnotherToolStripMenuItem;
+        private ToolStripMenuItem exactMatchToolStripMenuItem;
+        private ToolStripMenuItem similarToolStripMenuItem;
+        private ToolStripMenuItem twoTranslationsToolStripMenuItem;
+        private ToolStripMenuItem refactoringToolStripMenuItem;
+        private ToolStripMenuItem fillBlankToolStripMenuItem;
+        private ToolStripMenuItem swapToolStripMenuItem;
+        private ToolStripMenuItem shortcutAssistantToolStripMenuItem;
+        private ToolStripMenuItem onlyErrorGroupsToolStripMenuItem;
+        private ToolStripMenuItem probeOriginalsToolStripMenuItem;
+        private ToolStripMenuItem nonTextItemsToolStripMenuItem;
+        private ToolStripMenuItem writeReportToolStripMenuItem;
+        private ToolStripMenuItem patchSourceStringsToolStripMenuItem;
+        private ToolStripSeparator generateSeparator;
+        private ToolStripSeparator toolsSeparator;
+        private StatusStrip statusStrip;
+        private ToolStripStatusLabel statusLabel;
         private TreeView treeView;
         private CheckBox checkShowNonText;
         private Button buttonRemove;
@@ -326,6 +599,31 @@ namespace telriLio
             this.openToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.generateToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.xmlFromDllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.xmlFromFolderToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.resxToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.dllsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.addXmlToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.patchWithXmlToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.fillWithAnotherToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exactMatchToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.similarToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.twoTranslationsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.refactoringToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.fillBlankToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.swapToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.shortcutAssistantToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.onlyErrorGroupsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.probeOriginalsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.nonTextItemsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.writeReportToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.patchSourceStringsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.generateSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.toolsSeparator = new System.Windows.Forms.ToolStripSeparator();
+            this.statusStrip = new System.Windows.Forms.StatusStrip();
+            this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.treeView = new System.Windows.Forms.TreeView();
             this.checkShowNonText = new System.Windows.Forms.CheckBox();
             this.buttonRemove = new System.Windows.Forms.Button();
@@ -353,6 +651,7 @@ namespace telriLio
             this.listSuggestions = new System.Windows.Forms.ListBox();
             this.buttonUseSuggestion = new System.Windows.Forms.Button();
             this.menuStrip.SuspendLayout();
+            this.statusStrip.SuspendLayout();
             this.groupDocument.SuspendLayout();
             this.groupString.SuspendLayout();
             this.SuspendLayout();
@@ -360,7 +659,9 @@ namespace telriLio
             // menuStrip
             // 
             this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.fileToolStripMenuItem});
+            this.fileToolStripMenuItem,
+            this.generateToolStripMenuItem,
+            this.toolsToolStripMenuItem});
             this.menuStrip.Location = new System.Drawing.Point(0, 0);
             this.menuStrip.Name = "menuStrip";
             this.menuStrip.Size = new System.Drawing.Size(884, 24);
@@ -395,6 +696,177 @@ namespace telriLio
             this.saveAsToolStripMenuItem.Text = "Save &as...";
             this.saveAsToolStripMenuItem.Click += new System.EventHandler(this.saveAsToolStripMenuItem_Click);
             // 
+            // generateToolStripMenuItem
+            // 
+            this.generateToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.xmlFromDllToolStripMenuItem,
+            this.xmlFromFolderToolStripMenuItem,
+            this.generateSeparator,
+            this.resxToolStripMenuItem,
+            this.dllsToolStripMenuItem});
+            this.generateToolStripMenuItem.Name = "generateToolStripMenuItem";
+            this.generateToolStripMenuItem.Text = "&Generate";
+            // 
+            // xmlFromDllToolStripMenuItem
+            // 
+            this.xmlFromDllToolStripMenuItem.Name = "xmlFromDllToolStripMenuItem";
+            this.xmlFromDllToolStripMenuItem.Text = "XML from &DLL...";
+            this.xmlFromDllToolStripMenuItem.Click += new System.EventHandler(this.xmlFromDllToolStripMenuItem_Click);
+            // 
+            // xmlFromFolderToolStripMenuItem
+            // 
+            this.xmlFromFolderToolStripMenuItem.Name = "xmlFromFolderToolStripMenuItem";
+            this.xmlFromFolderToolStripMenuItem.Text = "XML from &folder...";
+            this.xmlFromFolderToolStripMenuItem.Click += new System.EventHandler(this.xmlFromFolderToolStripMenuItem_Click);
+            // 
+            // resxToolStripMenuItem
+            // 
+            this.resxToolStripMenuItem.Name = "resxToolStripMenuItem";
+            this.resxToolStripMenuItem.Text = "&RESX...";
+            this.resxToolStripMenuItem.Click += new System.EventHandler(this.resxToolStripMenuItem_Click);
+            // 
+            // dllsToolStripMenuItem
+            // 
+            this.dllsToolStripMenuItem.Name = "dllsToolStripMenuItem";
+            this.dllsToolStripMenuItem.Text = "D&LLs...";
+            this.dllsToolStripMenuItem.Click += new System.EventHandler(this.dllsToolStripMenuItem_Click);
+            // 
+            // toolsToolStripMenuItem
+            // 
+            this.toolsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.addXmlToolStripMenuItem,
+            this.patchWithXmlToolStripMenuItem,
+            this.fillWithAnotherToolStripMenuItem,
+            this.refactoringToolStripMenuItem,
+            this.fillBlankToolStripMenuItem,
+            this.swapToolStripMenuItem,
+            this.toolsSeparator,
+            this.shortcutAssistantToolStripMenuItem,
+            this.patchSourceStringsToolStripMenuItem});
+            this.toolsToolStripMenuItem.Name = "toolsToolStripMenuItem";
+            this.toolsToolStripMenuItem.Text = "&Tools";
+            // 
+            // addXmlToolStripMenuItem
+            // 
+            this.addXmlToolStripMenuItem.Name = "addXmlToolStripMenuItem";
+            this.addXmlToolStripMenuItem.Text = "&Add XML...";
+            this.addXmlToolStripMenuItem.Click += new System.EventHandler(this.addXmlToolStripMenuItem_Click);
+            // 
+            // patchWithXmlToolStripMenuItem
+            // 
+            this.patchWithXmlToolStripMenuItem.Name = "patchWithXmlToolStripMenuItem";
+            this.patchWithXmlToolStripMenuItem.Text = "&Patch with XML...";
+            this.patchWithXmlToolStripMenuItem.Click += new System.EventHandler(this.patchWithXmlToolStripMenuItem_Click);
+            // 
+            // fillWithAnotherToolStripMenuItem
+            // 
+            this.fillWithAnotherToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.exactMatchToolStripMenuItem,
+            this.similarToolStripMenuItem,
+            this.twoTranslationsToolStripMenuItem});
+            this.fillWithAnotherToolStripMenuItem.Name = "fillWithAnotherToolStripMenuItem";
+            this.fillWithAnotherToolStripMenuItem.Text = "&Fill with another XML";
+            // 
+            // exactMatchToolStripMenuItem
+            // 
+            this.exactMatchToolStripMenuItem.Name = "exactMatchToolStripMenuItem";
+            this.exactMatchToolStripMenuItem.Text = "&Exact match...";
+            this.exactMatchToolStripMenuItem.Click += new System.EventHandler(this.exactMatchToolStripMenuItem_Click);
+            // 
+            // similarToolStripMenuItem
+            // 
+            this.similarToolStripMenuItem.Name = "similarToolStripMenuItem";
+            this.similarToolStripMenuItem.Text = "&Similar...";
+            this.similarToolStripMenuItem.Click += new System.EventHandler(this.similarToolStripMenuItem_Click);
+            // 
+            // twoTranslationsToolStripMenuItem
+            // 
+            this.twoTranslationsToolStripMenuItem.Name = "twoTranslationsToolStripMenuItem";
+            this.twoTranslationsToolStripMenuItem.Text = "&Two translations...";
+            this.twoTranslationsToolStripMenuItem.Click += new System.EventHandler(this.twoTranslationsToolStripMenuItem_Click);
+            // 
+            // refactoringToolStripMenuItem
+            // 
+            this.refactoringToolStripMenuItem.Name = "refactoringToolStripMenuItem";
+            this.refactoringToolStripMenuItem.Text = "Apply &refactoring file...";
+            this.refactoringToolStripMenuItem.Click += new System.EventHandler(this.refactoringToolStripMenuItem_Click);
+            // 
+            // fillBlankToolStripMenuItem
+            // 
+            this.fillBlankToolStripMenuItem.Name = "fillBlankToolStripMenuItem";
+            this.fillBlankToolStripMenuItem.Text = "Fill &blank translations";
+            this.fillBlankToolStripMenuItem.Click += new System.EventHandler(this.fillBlankToolStripMenuItem_Click);
+            // 
+            // swapToolStripMenuItem
+            // 
+            this.swapToolStripMenuItem.Name = "swapToolStripMenuItem";
+            this.swapToolStripMenuItem.Text = "S&wap English and translation";
+            this.swapToolStripMenuItem.Click += new System.EventHandler(this.swapToolStripMenuItem_Click);
+            // 
+            // shortcutAssistantToolStripMenuItem
+            // 
+            this.shortcutAssistantToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.onlyErrorGroupsToolStripMenuItem,
+            this.probeOriginalsToolStripMenuItem,
+            this.nonTextItemsToolStripMenuItem,
+            this.writeReportToolStripMenuItem});
+            this.shortcutAssistantToolStripMenuItem.Name = "shortcutAssistantToolStripMenuItem";
+            this.shortcutAssistantToolStripMenuItem.Text = "S&hortcut assistant";
+            // 
+            // onlyErrorGroupsToolStripMenuItem
+            // 
+            this.onlyErrorGroupsToolStripMenuItem.Checked = true;
+            this.onlyErrorGroupsToolStripMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.onlyErrorGroupsToolStripMenuItem.CheckOnClick = true;
+            this.onlyErrorGroupsToolStripMenuItem.Name = "onlyErrorGroupsToolStripMenuItem";
+            this.onlyErrorGroupsToolStripMenuItem.Text = "Only groups with &errors";
+            // 
+            // probeOriginalsToolStripMenuItem
+            // 
+            this.probeOriginalsToolStripMenuItem.CheckOnClick = true;
+            this.probeOriginalsToolStripMenuItem.Name = "probeOriginalsToolStripMenuItem";
+            this.probeOriginalsToolStripMenuItem.Text = "Probe &originals";
+            // 
+            // nonTextItemsToolStripMenuItem
+            // 
+            this.nonTextItemsToolStripMenuItem.CheckOnClick = true;
+            this.nonTextItemsToolStripMenuItem.Name = "nonTextItemsToolStripMenuItem";
+            this.nonTextItemsToolStripMenuItem.Text = "Include &non-text items";
+            // 
+            // writeReportToolStripMenuItem
+            // 
+            this.writeReportToolStripMenuItem.Name = "writeReportToolStripMenuItem";
+            this.writeReportToolStripMenuItem.Text = "&Write report";
+            this.writeReportToolStripMenuItem.Click += new System.EventHandler(this.writeReportToolStripMenuItem_Click);
+            // 
+            // patchSourceStringsToolStripMenuItem
+            // 
+            this.patchSourceStringsToolStripMenuItem.Name = "patchSourceStringsToolStripMenuItem";
+            this.patchSourceStringsToolStripMenuItem.Text = "Patch &source strings...";
+            this.patchSourceStringsToolStripMenuItem.Click += new System.EventHandler(this.patchSourceStringsToolStripMenuItem_Click);
+            // 
+            // generateSeparator
+            // 
+            this.generateSeparator.Name = "generateSeparator";
+            // 
+            // toolsSeparator
+            // 
+            this.toolsSeparator.Name = "toolsSeparator";
+            // 
+            // statusStrip
+            // 
+            this.statusStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.statusLabel});
+            this.statusStrip.Location = new System.Drawing.Point(0, 560);
+            this.statusStrip.Name = "statusStrip";
+            this.statusStrip.Size = new System.Drawing.Size(884, 22);
+            this.statusStrip.TabIndex = 6;
+            // 
+            // statusLabel
+            // 
+            this.statusLabel.Name = "statusLabel";
+            this.statusLabel.Size = new System.Drawing.Size(0, 17);
+            // 
             // treeView
             // 
             this.treeView.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
@@ -402,7 +874,7 @@ namespace telriLio
             this.treeView.HideSelection = false;
             this.treeView.Location = new System.Drawing.Point(12, 31);
             this.treeView.Name = "treeView";
-            this.treeView.Size = new System.Drawing.Size(320, 488);
+            this.treeView.Size = new System.Drawing.Size(320, 510);
             this.treeView.TabIndex = 1;
             this.treeView.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView_BeforeSelect);
             this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
@@ -411,7 +883,7 @@ namespace telriLio
             // 
             this.checkShowNonText.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.checkShowNonText.AutoSize = true;
-            this.checkShowNonText.Location = new System.Drawing.Point(12, 529);
+            this.checkShowNonText.Location = new System.Drawing.Point(12, 551);
             this.checkShowNonText.Name = "checkShowNonText";
             this.checkShowNonText.Size = new System.Drawing.Size(125, 17);
             this.checkShowNonText.TabIndex = 2;
@@ -422,7 +894,7 @@ namespace telriLio
             // buttonRemove
             // 
             this.buttonRemove.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.buttonRemove.Location = new System.Drawing.Point(257, 525);
+            this.buttonRemove.Location = new System.Drawing.Point(257, 547);
             this.buttonRemove.Name = "buttonRemove";
             this.buttonRemove.Size = new System.Drawing.Size(75, 23);
             this.buttonRemove.TabIndex = 3;
@@ -525,7 +997,7 @@ namespace telriLio
             this.groupString.Controls.Add(this.buttonUseSuggestion);
             this.groupString.Location = new System.Drawing.Point(344, 83);
             this.groupString.Name = "groupString";
-            this.groupString.Size = new System.Drawing.Size(528, 465);
+            this.groupString.Size = new System.Drawing.Size(528, 487);
             this.groupString.TabIndex = 5;
             this.groupString.TabStop = false;
             this.groupString.Text = "String";
@@ -670,14 +1142,14 @@ namespace telriLio
             | System.Windows.Forms.AnchorStyles.Right)));
             this.listSuggestions.Location = new System.Drawing.Point(100, 332);
             this.listSuggestions.Name = "listSuggestions";
-            this.listSuggestions.Size = new System.Drawing.Size(420, 95);
+            this.listSuggestions.Size = new System.Drawing.Size(420, 117);
             this.listSuggestions.TabIndex = 13;
             this.listSuggestions.DoubleClick += new System.EventHandler(this.buttonUseSuggestion_Click);
             // 
             // buttonUseSuggestion
             // 
             this.buttonUseSuggestion.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.buttonUseSuggestion.Location = new System.Drawing.Point(405, 433);
+            this.buttonUseSuggestion.Location = new System.Drawing.Point(405, 455);
             this.buttonUseSuggestion.Name = "buttonUseSuggestion";
             this.buttonUseSuggestion.Size = new System.Drawing.Size(115, 23);
             this.buttonUseSuggestion.TabIndex = 14;
@@ -689,7 +1161,8 @@ namespace telriLio
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(884, 560);
+            this.ClientSize = new System.Drawing.Size(884, 582);
+            this.Controls.Add(this.statusStrip);
             this.Controls.Add(this.groupString);
             this.Controls.Add(this.groupDocument);
             this.Controls.Add(this.buttonRemove);
@@ -701,6 +1174,8 @@ namespace telriLio
             this.Text = "telriLio";
             this.menuStrip.ResumeLayout(false);
             this.menuStrip.PerformLayout();
+            this.statusStrip.ResumeLayout(false);
+            this.statusStrip.PerformLayout();
             this.groupDocument.ResumeLayout(false);
             this.groupDocument.PerformLayout();
             this.groupString.ResumeLayout(false);

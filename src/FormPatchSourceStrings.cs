@@ -143,10 +143,10 @@ namespace telriLio
                     }
                 }
             }
-            foreach (XmlNode node in xml["EvdavoClient"].ChildNodes)
+            foreach (XmlNode node in xml.SelectNodes("//resource-file"))
             {
-                // Only non-empty resource-file elements are patched. Other children of the root
-                // are skipped.
+                // Only non-empty resource-file elements are patched, wherever they stand in the
+                // document.
                 if (!node.HasChildNodes || node.Name != "resource-file")
                 {
                     continue;
@@ -165,7 +165,9 @@ namespace telriLio
                 FileStream resxFile = new FileStream(resxFileName, FileMode.Open, FileAccess.Read);
                 resxXml.Load(resxFile);
                 resxFile.Close();
-                foreach (XmlNode resourceString in node.ChildNodes)
+                // Only the resource-string elements are read; a document loaded with its
+                // whitespace kept has whitespace nodes between them.
+                foreach (XmlNode resourceString in node.SelectNodes("resource-string"))
                 {
                     // Hidden keys, strings marked as needing no translation, and strings without a
                     // translation element are left untouched.

@@ -782,7 +782,7 @@ namespace telriLio
 			// FillOriginalGroupWithRefillGroup looks items up by binary search with this comparer,
 			// so the list is sorted with it here.
 			allRefillResourceStrings.Sort(comparer);
-			FillOriginalGroupWithRefillGroup(originalResourceStrings,allRefillResourceStrings, comparer);
+			FillOriginalGroupWithRefillGroup(originalResourceStrings,allRefillResourceStrings, comparer, false, false);
 		}
 
 		private void FillWithAnotherSimilar(LocalizatorHelper otherLoc)
@@ -947,17 +947,18 @@ namespace telriLio
 		}
 
 		private void FillOriginalGroupWithRefillGroup(List<ResourceString> originalGroup, List<ResourceString> refillGroup,
-														Comparer<ResourceString> exactComparer, bool withLog = false)
+														Comparer<ResourceString> exactComparer, bool withLog = false, bool copyFirstWhenAllSame = true)
 		{
 			// An empty group on either side means nothing to copy and nothing to log.
 			if(originalGroup.Count == 0 || refillGroup.Count == 0)
 				return;
 
-			// When every refill candidate carries the same translation, which one is picked does
-			// not matter, so the first is copied; otherwise the candidate must match the original
-			// under exactComparer.
+			// Inside one Similar group, whose candidates share key and value, it does not matter
+			// which candidate is picked when every one carries the same translation, so the first
+			// is copied; otherwise, and always for an exact match over the whole document, the
+			// candidate must match the original under exactComparer.
 			var refillTranslationsCnt = refillGroup.Select(x => x.Translation).Distinct().Count();
-			bool allSame = refillTranslationsCnt == 1;
+			bool allSame = copyFirstWhenAllSame && refillTranslationsCnt == 1;
 
 			// FindRange in CopyFromSame searches refillGroup with exactComparer, so the list must
 			// be sorted by that comparer first; with a single distinct translation the search is

@@ -9,7 +9,7 @@ namespace telriLio.Tests
 {
     public class MainWindowTests
     {
-        private const string OldDocument = @"<?xml version=""1.0"" encoding=""utf-8""?>
+        internal const string OldDocument = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <EvdavoClient>
   <assembly-name>App.exe</assembly-name>
   <file-version>1.2.0.0</file-version>
@@ -24,17 +24,17 @@ namespace telriLio.Tests
   </resource-file>
 </EvdavoClient>";
 
-        private static FormMain OpenWindow(out string path)
+        internal static FormMain OpenWindow(out string path, string xml = OldDocument)
         {
             path = Path.Combine(Samples.NewFolder(), "app.xml");
-            File.WriteAllText(path, OldDocument);
+            File.WriteAllText(path, xml);
             var form = new FormMain();
             form.Show();
             form.OpenXml(path);
             return form;
         }
 
-        private static TreeNode Node(FormMain form, string path)
+        internal static TreeNode Node(FormMain form, string path)
         {
             TreeNodeCollection nodes = Samples.Find<TreeView>(form, "treeView").Nodes;
             TreeNode node = null;
@@ -46,12 +46,12 @@ namespace telriLio.Tests
             return node;
         }
 
-        private static void Select(FormMain form, string path)
+        internal static void Select(FormMain form, string path)
         {
             Samples.Find<TreeView>(form, "treeView").SelectedNode = Node(form, path);
         }
 
-        private static LocalizatorHelper Saved(FormMain form, string path)
+        internal static LocalizatorHelper Saved(FormMain form, string path)
         {
             form.SaveXml(path);
             return new LocalizatorHelper(path);
@@ -91,16 +91,16 @@ namespace telriLio.Tests
                 Assert.Equal(new object[] { "&Schliessen" }, suggestions.Items.Cast<object>());
                 suggestions.SelectedIndex = 0;
                 Samples.Find<Button>(form, "buttonUseSuggestion").PerformClick();
-                Assert.Empty(Samples.CloseMessageBoxes(() => Samples.Find<Button>(form, "buttonApply").PerformClick()));
+                Assert.Empty(Samples.AnswerDialogs(() => Samples.Find<Button>(form, "buttonApply").PerformClick()));
 
                 Select(form, "App.exe/App.Form1.resources/NONE/button2.Text");
                 Assert.False(Samples.Find<TextBox>(form, "textEnglish").Visible);
                 Samples.Find<TextBox>(form, "textTranslation").Text = "Dateien speichern";
-                var captions = Samples.CloseMessageBoxes(() => Select(form, "App.exe/App.Form1.resources/NONE/button1.Text"));
+                var captions = Samples.AnswerDialogs(() => Select(form, "App.exe/App.Form1.resources/NONE/button1.Text"));
                 Assert.Equal(new[] { "Shortcut Assistant Conflict Warning" }, captions);
 
                 Samples.Find<TextBox>(form, "textTranslation").Text = "Schliessen ";
-                captions = Samples.CloseMessageBoxes(() => Samples.Find<Button>(form, "buttonApply").PerformClick());
+                captions = Samples.AnswerDialogs(() => Samples.Find<Button>(form, "buttonApply").PerformClick());
                 Assert.Equal(new[] { "Shortcut Assistant Conflict Warning", "Trailing Spaces Warning" }, captions);
 
                 var saved = Saved(form, path).GetResourceStrings().ToDictionary(rs => rs.FullNameInTree, rs => rs.Translation);

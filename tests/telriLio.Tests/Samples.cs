@@ -76,25 +76,44 @@ namespace telriLio.Tests
         }
 
         /// <summary>
-        /// Runs action and closes every message box it shows; returns their captions.
+        /// Runs action and answers each modal window it opens: answer may act on the window and
+        /// return true, else the window is closed. Returns the captions of the closed windows, the
+        /// text for a FormTextArea.
         /// </summary>
-        public static List<string> CloseMessageBoxes(Action action)
+        public static List<string> AnswerDialogs(Action action, Func<Form, bool> answer = null)
         {
             var captions = new List<string>();
+            var answered = new HashSet<Form>();
             using (var timer = new Timer { Interval = 100 })
             {
                 timer.Tick += (s, e) =>
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !answered.Contains(f)).ToList())
                     {
-                        captions.Add(form.Text);
-                        form.Close();
+                        answered.Add(form);
+                        if (answer == null || !answer(form))
+                        {
+                            captions.Add(form is FormTextArea textArea ? textArea.RtbText : form.Text);
+                            form.Close();
+                        }
                     }
                 };
                 timer.Start();
                 action();
             }
             return captions;
+        }
+
+        public static ToolStripMenuItem MenuItem(Control form, params string[] names)
+        {
+            ToolStripItemCollection items = Find<MenuStrip>(form, "menuStrip").Items;
+            ToolStripMenuItem item = null;
+            foreach (string name in names)
+            {
+                item = (ToolStripMenuItem)items[name];
+                items = item.DropDownItems;
+            }
+            return item;
         }
 
         public static T Find<T>(Control form, string name) where T : Control
