@@ -4,6 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
+using telriLio.Brands;
+using telriLio.Documentation;
+using telriLio.Parsers;
 using telriLio.Properties;
 
 namespace telriLio
@@ -25,6 +29,10 @@ namespace telriLio
         {
             this.InitializeComponent();
             this.ShowString(null);
+            foreach (IBrand brand in new IBrand[] { new ZaltaVexBrand(), new SolvetixBrand(), new TalneVelBrand(), new ZenneNorBrand() })
+            {
+                rebrandToolStripMenuItem.DropDownItems.Add(brand.Name, null, (sender, e) => rebrand(brand));
+            }
         }
 
         /// <summary>
@@ -84,10 +92,11 @@ namespace telriLio
             }
         }
 
-        private string AskFolder(string lastUsed)
+        private string AskFolder(string lastUsed, string description = "")
         {
             using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
             {
+                folderBrowserDialog.Description = description;
                 folderBrowserDialog.SelectedPath = lastUsed;
                 return folderBrowserDialog.ShowDialog(this) == DialogResult.OK ? folderBrowserDialog.SelectedPath : null;
             }
@@ -171,6 +180,116 @@ namespace telriLio
                     lh.ApplyRefactoringFile(reader);
                 }
             });
+        }
+
+        /// <summary>
+        /// Writes around the resource files of a help folder the document frame that
+        /// LocalizatorHelper loads, as GenerateXml writes it.
+        /// </summary>
+        private static LocalizatorHelper HelpDocument(string name, Action<XmlTextWriter> writeResourceFiles)
+        {
+            using (StringWriter sw = new StringWriter())
+            {
+                using (XmlTextWriter xtw = new XmlTextWriter(sw))
+                {
+                    xtw.WriteStartElement("zaltaVik");
+                    xtw.WriteElementString("language", string.Empty);
+                    xtw.WriteElementString("document-type", LocalizatorHelper.DocumentTypeEn.Application.ToString());
+                    xtw.WriteStartElement("assemblies");
+                    xtw.WriteStartElement("assembly");
+                    xtw.WriteAttributeString("assembly-name", name);
+                    writeResourceFiles(xtw);
+                    xtw.WriteEndElement();
+                    xtw.WriteEndElement();
+                    xtw.WriteEndElement();
+                }
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(sw.ToString());
+                return new LocalizatorHelper(doc);
+            }
+        }
+
+        internal void GenerateHelpXml(string folder)
+        {
+            SetDocument(HelpDocument(Path.GetFileName(folder), writer => new HTMLFolderParser(folder).Parse(writer)));
+        }
+
+        /// <summary>
+        /// Pairs each page of the target template with the reference template and its old
+        /// translation, opens the result and lists the files that a TOC names and the disk lacks.
+        /// </summary>
+        internal void GenerateHelpXmlWithOldTranslations(string referenceTemplate, string referenceContent, string targetTemplate)
+        {
+            Errors.MissingFilesFromTOC.Clear();
+            FileTupleMaker maker = FileTupleMaker.Instance;
+            maker.ReferenceTemplate = referenceTemplate;
+            maker.ReferenceContent = referenceContent;
+            maker.TargetTemplate = targetTemplate;
+            maker.Build();
+            foreach (FileTuple file in maker.Files)
+            {
+                file.MakeReferencePair();
+                file.MakeTemplatePair();
+                file.IntersectReferenceContent();
+            }
+            SetDocument(HelpDocument(Path.GetFileName(targetTemplate), maker.WriteToXml));
+            if (Errors.MissingFilesFromTOC.Count > 0)
+            {
+                using (FormTextArea formTextArea = new FormTextArea())
+                {
+                    formTextArea.LabelText = "These files are listed in a TOC but missing";
+                    formTextArea.RtbText = String.Join(Environment.NewLine, Errors.MissingFilesFromTOC);
+                    formTextArea.ShowDialog(this);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes each help page of the document, rebuilt from its template, under the folder at
+        /// its file name.
+        /// </summary>
+        internal void ExportHelp(string folder)
+        {
+            CommitTranslation();
+            foreach (ResourceFile rf in lh.GetResourceFiles().Where(f => f.SeedNode["file-template"] != null))
+            {
+                WriteFile(Path.Combine(folder, rf.FileName.Replace('\\', Path.DirectorySeparatorChar)), HTMLParser.Recontruct(rf.SeedNode));
+            }
+        }
+
+        private static void WriteFile(string path, string content)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, content);
+        }
+
+        private static string RelativePath(string folder, string file)
+        {
+            return file.Substring(folder.Length).TrimStart(Path.DirectorySeparatorChar);
+        }
+
+        /// <summary>
+        /// Writes each help file of the translated folder to the output folder with the brand's
+        /// replacements applied, then copies the brand folder's files over the output.
+        /// </summary>
+        internal void Rebrand(IBrand brand, string translatedFolder, string brandFolder, string outputFolder)
+        {
+            string[] helpExtensions = { ".htm", ".html", ".fltoc" };
+            foreach (string file in Directory.GetFiles(translatedFolder, "*", SearchOption.AllDirectories).Where(f => helpExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())))
+            {
+                string content = File.ReadAllText(file);
+                foreach (var replacement in brand.ContentToReplace)
+                {
+                    content = content.Replace(replacement.Key, replacement.Value);
+                }
+                WriteFile(Path.Combine(outputFolder, RelativePath(translatedFolder, file)), content);
+            }
+            foreach (string file in Directory.GetFiles(brandFolder, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(outputFolder, RelativePath(brandFolder, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
         }
 
         internal void PatchSourceStrings()
@@ -516,6 +635,50 @@ namespace telriLio
             PatchSourceStrings();
         }
 
+        private void helpXmlToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string folder = AskFolder(null, "Help folder");
+            if (folder != null)
+            {
+                GenerateHelpXml(folder);
+            }
+        }
+
+        private void helpXmlOldToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string referenceTemplate = AskFolder(null, "Reference template: the old English help");
+            string referenceContent = referenceTemplate == null ? null : AskFolder(null, "Reference content: its old translation");
+            string targetTemplate = referenceContent == null ? null : AskFolder(null, "Target template: the new English help");
+            if (targetTemplate != null)
+            {
+                GenerateHelpXmlWithOldTranslations(referenceTemplate, referenceContent, targetTemplate);
+            }
+        }
+
+        private void exportHelpToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string folder = lh == null ? null : AskFolder(null, "Folder for the translated help");
+            if (folder != null)
+            {
+                ExportHelp(folder);
+            }
+        }
+
+        private void rebrand(IBrand brand)
+        {
+            string translatedFolder = AskFolder(Settings.Default.brand_last_translated_folder, "Translated help folder");
+            string brandFolder = translatedFolder == null ? null : AskFolder(Settings.Default.brand_last_brand_folder, "Brand folder of " + brand.Name);
+            string outputFolder = brandFolder == null ? null : AskFolder(Settings.Default.brand_last_output_folder, "Output folder");
+            if (outputFolder != null)
+            {
+                Settings.Default.brand_last_translated_folder = translatedFolder;
+                Settings.Default.brand_last_brand_folder = brandFolder;
+                Settings.Default.brand_last_output_folder = outputFolder;
+                Settings.Default.Save();
+                Rebrand(brand, translatedFolder, brandFolder, outputFolder);
+            }
+        }
+
         #region Windows Form Designer generated code
 
         /// <summary>
@@ -548,6 +711,11 @@ namespace telriLio
         private ToolStripMenuItem nonTextItemsToolStripMenuItem;
         private ToolStripMenuItem writeReportToolStripMenuItem;
         private ToolStripMenuItem patchSourceStringsToolStripMenuItem;
+        private ToolStripMenuItem helpDocumentationToolStripMenuItem;
+        private ToolStripMenuItem helpXmlToolStripMenuItem;
+        private ToolStripMenuItem helpXmlOldToolStripMenuItem;
+        private ToolStripMenuItem exportHelpToolStripMenuItem;
+        private ToolStripMenuItem rebrandToolStripMenuItem;
         private ToolStripSeparator generateSeparator;
         private ToolStripSeparator toolsSeparator;
         private StatusStrip statusStrip;
@@ -620,6 +788,11 @@ namespace telriLio
             this.nonTextItemsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.writeReportToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.patchSourceStringsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpDocumentationToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpXmlToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpXmlOldToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exportHelpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.rebrandToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.generateSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.toolsSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
@@ -661,7 +834,8 @@ namespace telriLio
             this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.fileToolStripMenuItem,
             this.generateToolStripMenuItem,
-            this.toolsToolStripMenuItem});
+            this.toolsToolStripMenuItem,
+            this.helpDocumentationToolStripMenuItem});
             this.menuStrip.Location = new System.Drawing.Point(0, 0);
             this.menuStrip.Name = "menuStrip";
             this.menuStrip.Size = new System.Drawing.Size(884, 24);
@@ -844,6 +1018,39 @@ namespace telriLio
             this.patchSourceStringsToolStripMenuItem.Name = "patchSourceStringsToolStripMenuItem";
             this.patchSourceStringsToolStripMenuItem.Text = "Patch &source strings...";
             this.patchSourceStringsToolStripMenuItem.Click += new System.EventHandler(this.patchSourceStringsToolStripMenuItem_Click);
+            // 
+            // helpDocumentationToolStripMenuItem
+            // 
+            this.helpDocumentationToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.helpXmlToolStripMenuItem,
+            this.helpXmlOldToolStripMenuItem,
+            this.exportHelpToolStripMenuItem,
+            this.rebrandToolStripMenuItem});
+            this.helpDocumentationToolStripMenuItem.Name = "helpDocumentationToolStripMenuItem";
+            this.helpDocumentationToolStripMenuItem.Text = "&Help documentation";
+            // 
+            // helpXmlToolStripMenuItem
+            // 
+            this.helpXmlToolStripMenuItem.Name = "helpXmlToolStripMenuItem";
+            this.helpXmlToolStripMenuItem.Text = "Help &XML from folder...";
+            this.helpXmlToolStripMenuItem.Click += new System.EventHandler(this.helpXmlToolStripMenuItem_Click);
+            // 
+            // helpXmlOldToolStripMenuItem
+            // 
+            this.helpXmlOldToolStripMenuItem.Name = "helpXmlOldToolStripMenuItem";
+            this.helpXmlOldToolStripMenuItem.Text = "Help XML with &old translations...";
+            this.helpXmlOldToolStripMenuItem.Click += new System.EventHandler(this.helpXmlOldToolStripMenuItem_Click);
+            // 
+            // exportHelpToolStripMenuItem
+            // 
+            this.exportHelpToolStripMenuItem.Name = "exportHelpToolStripMenuItem";
+            this.exportHelpToolStripMenuItem.Text = "&Export translated help...";
+            this.exportHelpToolStripMenuItem.Click += new System.EventHandler(this.exportHelpToolStripMenuItem_Click);
+            // 
+            // rebrandToolStripMenuItem
+            // 
+            this.rebrandToolStripMenuItem.Name = "rebrandToolStripMenuItem";
+            this.rebrandToolStripMenuItem.Text = "&Rebrand help";
             // 
             // generateSeparator
             // 

@@ -80,9 +80,10 @@ namespace telriLio.Parsers
                                 else
                                 {
                                     addContent = false;
-                                    // Entering a block element discards text collected since the
-                                    // last end tag; text that precedes a nested block element is
-                                    // lost.
+                                    // Text gathered before a nested block element becomes its own
+                                    // value and placeholder, as text before an end tag does.
+                                    if (!string.IsNullOrEmpty(temp))
+                                        AddGatheredText(temp, reader.Depth);
                                     temp = string.Empty;
                                     lastElement = reader.Name;
                                     if (reader.IsEmptyElement)
@@ -102,16 +103,7 @@ namespace telriLio.Parsers
                                     }
                                     else
                                     {
-                                        string newTag = GetUniqueName();
-                                        // A placeholder "#key#" stands in the template where the
-                                        // collected text was, to be replaced on rebuild.
-                                        Template.AppendLine(String.Format("{1}#{0}#", newTag, GetTabShift(reader.Depth)));
-
-                                        Regex Rgx = new Regex(@"\s+");
-                                        string value = Rgx.Replace(temp.Trim(), " ");
-                                        // Add throws on a duplicate key; the ever-increasing
-                                        // counter keeps keys distinct.
-                                        Values.Add(newTag, value);
+                                        AddGatheredText(temp, reader.Depth);
                                         temp = string.Empty;
                                         addContent = false;
                                         Template.AppendLine(String.Format("{1}</{0}>", reader.Name, GetTabShift(reader.Depth)));
@@ -121,11 +113,7 @@ namespace telriLio.Parsers
                                 {
                                     if (!string.IsNullOrEmpty(temp))
                                     {
-                                        string newTag = GetUniqueName();
-                                        Template.AppendLine(String.Format("{1}#{0}#", newTag, GetTabShift(reader.Depth)));
-                                        Regex Rgx = new Regex(@"\s+");
-                                        string value = Rgx.Replace(temp.Trim(), " ");
-                                        Values.Add(newTag, value);
+                                        AddGatheredText(temp, reader.Depth);
                                         temp = string.Empty;
                                     }
                                     Template.AppendLine(String.Format("{1}</{0}>", reader.Name, GetTabShift(reader.Depth)));
@@ -155,6 +143,21 @@ namespace telriLio.Parsers
             }
             return string.Empty;
         }
+        /// <summary>
+        /// Adds the gathered text as a value and puts its placeholder "#key#" in the template,
+        /// where it is replaced on rebuild.
+        /// </summary>
+        private void AddGatheredText(string temp, int depth)
+        {
+            string newTag = GetUniqueName();
+            Template.AppendLine(String.Format("{1}#{0}#", newTag, GetTabShift(depth)));
+
+            Regex Rgx = new Regex(@"\s+");
+            string value = Rgx.Replace(temp.Trim(), " ");
+            // Add throws on a duplicate key; the ever-increasing counter keeps keys distinct.
+            Values.Add(newTag, value);
+        }
+
         private string ParseTOC()
         {
             using (XmlReader reader = XmlReader.Create(FullFileName))
