@@ -38,7 +38,7 @@ namespace telriLio
         /// <summary>
         /// Makes the given document the open one and shows it.
         /// </summary>
-        internal void SetDocument(LocalizatorHelper helper)
+        private void SetDocument(LocalizatorHelper helper)
         {
             lh = helper;
             selectedNode = null;
@@ -362,7 +362,7 @@ namespace telriLio
         /// Stores a changed translation of the selected string and runs the per-string checks on
         /// it.
         /// </summary>
-        internal void CommitTranslation()
+        private void CommitTranslation()
         {
             ResourceString rs = selectedNode?.Tag as ResourceString;
             if (rs == null || textTranslation.Text == (rs.Translation ?? string.Empty))
