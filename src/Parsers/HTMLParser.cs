@@ -143,6 +143,7 @@ namespace telriLio.Parsers
             }
             return string.Empty;
         }
+
         /// <summary>
         /// Adds the gathered text as a value and puts its placeholder "#key#" in the template,
         /// where it is replaced on rebuild.
