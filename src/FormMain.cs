@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -153,15 +154,7 @@ namespace telriLio
         {
             RunOnDocument(() =>
             {
-                var findings = lh.CheckParametersForDllGeneration();
-                if (findings.Count > 0)
-                {
-                    using (FormTextArea formTextArea = new FormTextArea())
-                    {
-                        formTextArea.RtbText = String.Join(Environment.NewLine, findings);
-                        formTextArea.ShowDialog(this);
-                    }
-                }
+                ShowList("These errors have been found", lh.CheckParametersForDllGeneration());
                 lh.GenerateDlls(folder);
             });
         }
@@ -233,14 +226,23 @@ namespace telriLio
                 file.IntersectReferenceContent();
             }
             SetDocument(HelpDocument(Path.GetFileName(targetTemplate), maker.WriteToXml));
-            if (Errors.MissingFilesFromTOC.Count > 0)
+            ShowList("These files are listed in a TOC but missing", Errors.MissingFilesFromTOC);
+        }
+
+        /// <summary>
+        /// Shows the lines in a FormTextArea under the caption, when there are any.
+        /// </summary>
+        private void ShowList(string caption, List<string> lines)
+        {
+            if (lines.Count == 0)
             {
-                using (FormTextArea formTextArea = new FormTextArea())
-                {
-                    formTextArea.LabelText = "These files are listed in a TOC but missing";
-                    formTextArea.RtbText = String.Join(Environment.NewLine, Errors.MissingFilesFromTOC);
-                    formTextArea.ShowDialog(this);
-                }
+                return;
+            }
+            using (FormTextArea formTextArea = new FormTextArea())
+            {
+                formTextArea.LabelText = caption;
+                formTextArea.RtbText = String.Join(Environment.NewLine, lines);
+                formTextArea.ShowDialog(this);
             }
         }
 
