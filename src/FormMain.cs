@@ -148,14 +148,22 @@ namespace telriLio
         }
 
         /// <summary>
-        /// Lists what CheckParametersForDllGeneration finds, then writes the satellite DLLs.
+        /// Lists what CheckParametersForDllGeneration finds, then writes the satellite DLLs. A
+        /// compiler failure is shown, and the open document stays as it is.
         /// </summary>
         internal void GenerateDlls(string folder)
         {
             RunOnDocument(() =>
             {
                 ShowList("These errors have been found", lh.CheckParametersForDllGeneration());
-                lh.GenerateDlls(folder);
+                try
+                {
+                    lh.GenerateDlls(folder);
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show(e.Message, "Generate DLLs", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             });
         }
 

@@ -98,8 +98,9 @@ namespace telriLio
                     // Takes the first "namespace " in the file. If none is found, IndexOf returns
                     // -1 and namespaceStart becomes 9.
                     int namespaceStart = content.IndexOf("namespace ") + "namespace ".Length;
-                    int namespaceEnd = content.IndexOf("\r\n", namespaceStart);
-                    // The name ends at the first line break or space, whichever comes first.
+                    int namespaceEnd = content.IndexOfAny(new[] { '\r', '\n' }, namespaceStart);
+                    // The name ends at the first line break, CRLF or LF, or space, whichever comes
+                    // first.
                     if (namespaceEnd == -1 || content.IndexOf(" ", namespaceStart) < namespaceEnd)
                     {
                         namespaceEnd = content.IndexOf(" ", namespaceStart);
@@ -127,7 +128,7 @@ namespace telriLio
                     if (foundClass)
                     {
                     
-                        int classNameEnd = content.IndexOf("\r\n", classNameStart);
+                        int classNameEnd = content.IndexOfAny(new[] { '\r', '\n' }, classNameStart);
                         if (classNameEnd == -1 || content.IndexOf(" ", classNameStart) < classNameEnd)
                         {
                             classNameEnd = content.IndexOf(" ", classNameStart);
@@ -162,7 +163,7 @@ namespace telriLio
                 XmlDocument resxXml = new XmlDocument();
                 // Null resolver stops external entities and DTDs from being fetched while loading.
                 resxXml.XmlResolver = null;
-                FileStream resxFile = new FileStream(resxFileName, FileMode.Open, FileAccess.Read);
+                using FileStream resxFile = new FileStream(resxFileName, FileMode.Open, FileAccess.Read);
                 resxXml.Load(resxFile);
                 resxFile.Close();
                 // Only the resource-string elements are read; a document loaded with its

@@ -496,7 +496,7 @@ namespace telriLio
 					{
 						Directory.CreateDirectory(directory);
 					}
-					ResXResourceWriter wrtr = new ResXResourceWriter(rs.GetResxFullFilename(rootPath, Language));
+					using ResXResourceWriter wrtr = new ResXResourceWriter(rs.GetResxFullFilename(rootPath, Language));
 					foreach(ResourceString rss in resourceStrings)
 					{
 						string nm = rss.Key;
@@ -527,7 +527,7 @@ namespace telriLio
 					{
 						Directory.CreateDirectory(directory);
 					}
-					ResourceWriter writer = new ResourceWriter(rs.GetResourceFullFilename(rootPath, Language));
+					using ResourceWriter writer = new ResourceWriter(rs.GetResourceFullFilename(rootPath, Language));
 					foreach(ResourceString resourceString in resourceStrings.Where(s=>s.IsTranslated.Value))
 					{
 						string nm = resourceString.Key;
@@ -542,7 +542,8 @@ namespace telriLio
 		public void GenerateDlls(string rootPath)
 		{
 			// Resource files are written first into the temporary directory, presumably read by
-			// SaveDll, and that directory is deleted afterwards.
+			// SaveDll, and that directory is deleted once every DLL is built; a compiler failure
+			// leaves it.
 			GenerateResources(rootPath);
 			List<ResourceAssembly> assemblies = GetAssemblies();
 			foreach(ResourceAssembly asm in assemblies)
@@ -578,11 +579,11 @@ namespace telriLio
 		private ListViewItem DeserializeListViewItem(string str) 
 		{
 				var ret = new ListViewItem();
-				// Takes the text between the first '{' and the first '}'; for "ListViewItem:
-				// {Open}" that is "Open".
+				// Takes the text between the first '{' and the first '}' after it, or the end
+				// when none follows; for "ListViewItem: {Open}" that is "Open".
 				int start =str.IndexOf("{")+1; 
-				int end = str.IndexOf("}"); 
-				ret.Text = str.Substring(start, end-start); 
+				int end = str.IndexOf("}", start); 
+				ret.Text = end < 0 ? str.Substring(start) : str.Substring(start, end-start); 
 				return ret;
 		}
 
@@ -623,7 +624,7 @@ namespace telriLio
 							)
 							try
 							{
-								ResourceSet rs = new System.Resources.ResourceSet(new DeserializingResourceReader(assm.GetManifestResourceStream(str)));
+								using ResourceSet rs = new System.Resources.ResourceSet(new DeserializingResourceReader(assm.GetManifestResourceStream(str)));
 								xtw.WriteStartElement("resource-file");
 								xtw.WriteAttributeString("filename", str);
 								IDictionaryEnumerator idf = rs.GetEnumerator();
@@ -1402,6 +1403,9 @@ namespace telriLio
 					continue;
 
 				var paths = line.Split(new[] {" -> "}, StringSplitOptions.None);
+				// A line without the arrow names no target and is skipped like a comment.
+				if(paths.Length < 2)
+					continue;
 				var sourcePath = paths[0].Split('/');
 				var targetPath = paths[1].Split('/');
 				

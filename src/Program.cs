@@ -223,16 +223,18 @@ namespace telriLio
 
             using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(startInfo))
             {
-                // Both output streams are redirected but only read after exit; a compiler that
-                // fills a pipe buffer would block before exiting.
+                // Both output streams are read while the compiler runs, the error stream on
+                // another thread, so a compiler that fills a pipe buffer is not blocked.
+                var errorReading = process.StandardError.ReadToEndAsync();
+                string processMessage = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 int result = process.ExitCode;
                 // The temporary AssemblyInfo.cs is removed whether or not compilation succeeded.
                 File.Delete(assemblyInfoFile);
                 if (result != 0)
                 {
-                    string errorMessage = process.StandardError.ReadToEnd();
-                    string processMessage = process.StandardOutput.ReadToEnd();
+                    string errorMessage = errorReading.Result;
+                    throw new Exception(string.Format("csc.exe could not build {0}:{1}{2}{3}", outputSatelliteDllPath, Environment.NewLine, processMessage, errorMessage));
                 }
             }
         }
@@ -263,9 +265,9 @@ namespace telriLio
                 registryLocation = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\MSBuild\ToolsVersions");
             }
 
-            // Subkeys are tried in reverse of the registry's order, aiming at the highest tools
-            // version first; the first one with a non-empty MSBuildToolsPath wins.
-            var regSubKeyNames = registryLocation.GetSubKeyNames().Reverse();
+            // Subkeys are tried from the highest tools version down, compared as versions; the
+            // first one with a non-empty MSBuildToolsPath wins. Without the key none is tried.
+            var regSubKeyNames = (registryLocation?.GetSubKeyNames() ?? new string[0]).OrderByDescending(name => Version.TryParse(name, out Version version) ? version : new Version());
             foreach (var key in regSubKeyNames)
             {
                 var registryKeyValue = registryLocation.OpenSubKey(key).GetValue("MSBuildToolsPath") as string;
@@ -274,8 +276,8 @@ namespace telriLio
                     return registryKeyValue;
                 }
             }
-            // With no entry found the empty string is returned, and csc.exe is then looked up
-            // relative to the working directory.
+            // With no key or entry found the empty string is returned, and csc.exe is then looked
+            // up relative to the working directory.
             return "";
 		}
 	}
@@ -513,9 +515,8 @@ namespace telriLio
 
         public override int GetHashCode()
         {
-            // Hashes on the text length only; equal nodes must still hash the same, which holds
-            // only while nodes with equal full names also have equal inner text.
-            return SeedNode.InnerText.Length;
+            // Hashes on the full tree name, as Equals compares, so equal nodes hash the same.
+            return FullNameInTree.GetHashCode();
         }
 
 

@@ -79,9 +79,9 @@ namespace telriLio.Documentation
 
         /// <summary>
         /// Sorts old texts against new ones: exact matches go to Same and close matches to Modified
-        /// (old key -&gt; new key). Old texts go to Deleted only when no new text was left to
-        /// compare. New texts never matched go to Created with their values. Adding a key that is
-        /// already present throws.
+        /// (old key -&gt; new key). Old texts with no new text close enough go to Deleted. New
+        /// texts never matched go to Created with their values. Adding a key that is already
+        /// present throws.
         /// </summary>
         public static void Compare(Dictionary<string, string> OldValues, 
                                     Dictionary<string, string> NewValues, 
@@ -121,7 +121,7 @@ namespace telriLio.Documentation
                         Modified.Add(takenText.Key, closestText.Value.Key);
                     surpriseTexts.Remove(closestText.Value);
                 }
-                else if (closestText == null)
+                else
                     Deleted.Add(takenText.Key);
             }
             foreach (KeyValuePair<string, string> item in surpriseTexts)

@@ -140,9 +140,9 @@ namespace telriLio.Documentation
             foreach (FileTuple file in existingFiles)
             {
                 writer.WriteStartElement("resource-file");
-                // Assumes every stored path starts with TargetTemplate plus one separator. The
-                // result is written with '/' separators whatever the platform.
-                string newTargetTemplate = file.TargetTemplate.Substring(TargetTemplate.Length + 1);
+                // Every stored path starts with TargetTemplate, less any trailing separator, plus
+                // one separator. The result is written with '/' separators whatever the platform.
+                string newTargetTemplate = file.TargetTemplate.Substring(TargetTemplate.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar).Length + 1);
 
                 newTargetTemplate = newTargetTemplate.Replace(System.IO.Path.DirectorySeparatorChar, '/');
                 newTargetTemplate = newTargetTemplate.Replace(System.IO.Path.AltDirectorySeparatorChar, '/');

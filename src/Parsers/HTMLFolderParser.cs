@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using System.IO;
 
@@ -59,7 +60,9 @@ namespace telriLio.Parsers
         public void GetFilesToTranslate(string folderPath)
         {
             string[] Files = Directory.GetFiles(folderPath, "*.html");
-            string[] Files2 = Directory.GetFiles(folderPath, "*.htm");
+            // On Windows a three-letter extension pattern also matches longer extensions, so the
+            // .html files found above are left out here.
+            string[] Files2 = Directory.GetFiles(folderPath, "*.htm").Where(f => Path.GetExtension(f).Equals(".htm", StringComparison.OrdinalIgnoreCase)).ToArray();
             string[] Files3 = Directory.GetFiles(folderPath, "*.fltoc");
             foreach (var f in Files)
             {
@@ -93,8 +96,8 @@ namespace telriLio.Parsers
         public void CreateNamespace(string root)
         {
             // Separators are unified to '/' on both sides so the prefix test matches, e.g. root
-            // "C:\h" and file "C:\h\a\x.htm" give "a/x.htm".
-            root = root.Replace(Path.DirectorySeparatorChar, '/');
+            // "C:\h" or "C:\h\" and file "C:\h\a\x.htm" give "a/x.htm".
+            root = root.Replace(Path.DirectorySeparatorChar, '/').TrimEnd('/');
             Namespace = Path.Combine(FolderName, FileName).Replace(Path.DirectorySeparatorChar, '/');
             if (Namespace.StartsWith(root))
                 Namespace = Namespace.Substring(root.Length + 1, Namespace.Length - root.Length - 1);

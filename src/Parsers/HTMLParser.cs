@@ -189,7 +189,9 @@ namespace telriLio.Parsers
                                     Template.AppendLine(String.Format("{1}#{0}#", newTag, GetTabShift(reader.Depth)));
 
                                     Regex Rgx = new Regex(@"\s+");
-                                    string value = Rgx.Replace(reader.Value.Trim(), " ");
+                                    // Re-escaped as in ParseHTML, since the value is pasted back
+                                    // into markup on rebuild.
+                                    string value = SecurityElement.Escape(Rgx.Replace(reader.Value.Trim(), " "));
                                     Values.Add(newTag, value);
                                 }
                                 break;
@@ -256,7 +258,7 @@ namespace telriLio.Parsers
             {
                 while (reader.MoveToNextAttribute())
                 {
-                    result.Append(String.Format(" {0}=\"{1}\"", reader.Name, reader.Value));
+                    result.Append(String.Format(" {0}=\"{1}\"", reader.Name, SecurityElement.Escape(reader.Value)));
                 }
                 // Moves back to the element so that IsEmptyElement and Depth still refer to it
                 // afterwards.
@@ -275,16 +277,16 @@ namespace telriLio.Parsers
                 while (reader.MoveToNextAttribute())
                 {
                     // In TOC files only the Title attribute becomes translatable; other attributes
-                    // are copied unchanged.
+                    // are copied unchanged. Both are re-escaped, as the reader unescaped them.
                     if (reader.Name.Equals(lookat))
                     {
                         string tag = GetUniqueName();
                         result.Append(String.Format(" {0}=\"#{1}#\"", reader.Name, tag));
-                        Values.Add(tag, reader.Value);
+                        Values.Add(tag, SecurityElement.Escape(reader.Value));
                     }
                     else
                     {
-                        result.Append(String.Format(" {0}=\"{1}\"", reader.Name, reader.Value));
+                        result.Append(String.Format(" {0}=\"{1}\"", reader.Name, SecurityElement.Escape(reader.Value)));
                     }
                 }
                 reader.MoveToElement();

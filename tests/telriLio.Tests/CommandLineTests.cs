@@ -21,7 +21,7 @@ namespace telriLio.Tests
             });
             string xml = Path.Combine(dir, "out.xml");
 
-            Samples.RunProgram("generate-xml", dir, xml);
+            Assert.Equal(0, Samples.RunProgram(new[] { "generate-xml", dir, xml }));
 
             var doc = new XmlDocument();
             doc.Load(xml);
@@ -30,11 +30,12 @@ namespace telriLio.Tests
             Assert.Equal("&Close", doc.SelectSingleNode("//resource-string[key='button1.Text']/value").InnerText);
         }
 
-        [Fact]
-        public void GenerateDllsWritesASatelliteAssemblyWithTheTranslations()
+        /// <summary>
+        /// A translation XML for a new assembly, in German, with one string translated.
+        /// </summary>
+        private static string Translation(string dir, out string name)
         {
-            string dir = Samples.NewFolder();
-            string name = Samples.MakeAssembly(dir, new Dictionary<string, Dictionary<string, string>>
+            name = Samples.MakeAssembly(dir, new Dictionary<string, Dictionary<string, string>>
             {
                 { "Form1", new Dictionary<string, string> { { "button1.Text", "&Close" }, { "button2.Text", "&Open" } } },
             });
@@ -43,9 +44,17 @@ namespace telriLio.Tests
             lh.GetResourceStrings().Single(rs => rs.Key == "button1.Text").Translation = "&Schliessen";
             string xml = Path.Combine(dir, "de.xml");
             lh.SaveXML(xml);
+            return xml;
+        }
+
+        [Fact]
+        public void GenerateDllsWritesASatelliteAssemblyWithTheTranslations()
+        {
+            string dir = Samples.NewFolder();
+            string xml = Translation(dir, out string name);
             string output = Path.Combine(dir, "out");
 
-            Samples.RunProgram("generate-dlls", xml, output);
+            Assert.Equal(0, Samples.RunProgram(new[] { "generate-dlls", xml, output }));
 
             Assembly satellite = Assembly.LoadFile(Path.Combine(output, name + ".resources.dll"));
             Assert.Equal("de", satellite.GetName().CultureName);
@@ -54,6 +63,24 @@ namespace telriLio.Tests
                 var entries = reader.Cast<System.Collections.DictionaryEntry>().ToDictionary(e => (string)e.Key, e => (string)e.Value);
                 Assert.Equal(new Dictionary<string, string> { { "button1.Text", "&Schliessen" } }, entries);
             }
+        }
+
+        [Fact]
+        public void GenerateDllsFindsCscWithoutTheRegistryKeyAndFailsOnACompilerError()
+        {
+            string dir = Samples.NewFolder();
+            string xml = Translation(dir, out string name);
+            string output = Path.Combine(dir, "out");
+            Assert.Equal(0, Samples.RunProgram(new[] { "generate-dlls", xml, output }, Samples.NewFolder()));
+            Assert.True(File.Exists(Path.Combine(output, name + ".resources.dll")));
+
+            // A native file version such as "1.2.0.0 (beta)" is no assembly version.
+            var lh = new LocalizatorHelper(xml);
+            lh.GetAssemblies().Single().FileVersion = "1.2.0.0 (beta)";
+            lh.SaveXML(xml);
+            string failed = Path.Combine(dir, "failed");
+            Assert.NotEqual(0, Samples.RunProgram(new[] { "generate-dlls", xml, failed }));
+            Assert.False(File.Exists(Path.Combine(failed, name + ".resources.dll")));
         }
     }
 }

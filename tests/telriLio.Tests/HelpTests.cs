@@ -57,6 +57,11 @@ namespace telriLio.Tests
                 new[] { "Settings", "Change the", "language", "here.", "Display", "Fonts" });
         }
 
+        private static IEnumerable<string> FileNames(FormMain form, string path)
+        {
+            return Saved(form, path).GetResourceFiles().Select(f => f.FileName).OrderBy(f => f, StringComparer.Ordinal);
+        }
+
         private static FormMain OpenHelp(string help, out string path)
         {
             var form = new FormMain();
@@ -76,6 +81,10 @@ namespace telriLio.Tests
                 Assert.Equal(Path.GetFileName(help), saved.GetAssemblies().Single().AssemblyName);
                 Assert.Equal(new[] { "Change the <b> language </b> here.", "Display", "Fonts", "General", "Language", "Open the <b> File </b> menu now.", "Settings", "Settings", "Welcome", "Welcome to zaltaVik" },
                     saved.GetResourceStrings().Select(rs => rs.Value).OrderBy(v => v, StringComparer.Ordinal));
+
+                // A folder given with a trailing separator names its files the same.
+                form.GenerateHelpXml(help + Path.DirectorySeparatorChar);
+                Assert.Equal(new[] { "Content/Settings.htm", "Content/Welcome.htm", "Project/TOCs/Primary TOC.fltoc" }, FileNames(form, path));
             }
         }
 
@@ -96,13 +105,22 @@ namespace telriLio.Tests
                 Assert.Equal("Otevrete nabidku <b> Soubor </b> .", old["Open the <b> File </b> menu now."]);
                 Assert.Equal("Obecne", old["General"]);
                 Assert.Equal("Vitejte", old["Welcome"]);
+
+                // A target folder given with a trailing separator names its files the same.
+                Samples.AnswerDialogs(() => form.GenerateHelpXmlWithOldTranslations(referenceTemplate, referenceContent, NewHelp() + Path.DirectorySeparatorChar));
+                Assert.Equal(new[] { "Content/Settings.htm", "Content/Welcome.htm", "Project/TOCs/Primary TOC.fltoc" }, FileNames(form, Path.Combine(Samples.NewFolder(), "help.xml")));
             }
         }
 
         [Fact]
         public void ExportTranslatedHelpRebuildsThePagesWithTheTranslations()
         {
+            // A TOC title and an attribute that hold an ampersand are written back escaped.
             string help = NewHelp();
+            string toc = Path.Combine(help, "Project", "TOCs", "Primary TOC.fltoc");
+            File.WriteAllText(toc, File.ReadAllText(toc).Replace("Title=\"Settings\"", "Title=\"Settings &amp; Fonts\""));
+            string welcomePage = Path.Combine(help, "Content", "Welcome.htm");
+            File.WriteAllText(welcomePage, File.ReadAllText(welcomePage).Replace("<ul>", "<ul title=\"Q&amp;A\">"));
             using (FormMain form = OpenHelp(help, out string path))
             {
                 TreeNode welcome = Node(form, Path.GetFileName(help)).Nodes.Cast<TreeNode>().Single(n => n.Text == "Content/Welcome.htm");
@@ -114,12 +132,12 @@ namespace telriLio.Tests
                 form.ExportHelp(output);
 
                 string page = File.ReadAllText(Path.Combine(output, "Content", "Welcome.htm"));
-                foreach (string text in new[] { "<h1>", "Willkommen bei zaltaVik", "Open the <b> File </b> menu now.", "General", "Language", "</html>" })
+                foreach (string text in new[] { "<h1>", "Willkommen bei zaltaVik", "Open the <b> File </b> menu now.", "<ul title=\"Q&amp;A\">", "General", "Language", "</html>" })
                 {
                     Assert.Contains(text, page);
                 }
                 Assert.DoesNotContain("Welcome to zaltaVik", page);
-                Assert.Contains("Title=\"Settings\"", File.ReadAllText(Path.Combine(output, "Project", "TOCs", "Primary TOC.fltoc")));
+                Assert.Contains("Title=\"Settings &amp; Fonts\"", File.ReadAllText(Path.Combine(output, "Project", "TOCs", "Primary TOC.fltoc")));
             }
         }
 

@@ -61,17 +61,20 @@ namespace telriLio.Tests
         }
 
         /// <summary>
-        /// Runs telriLio.exe as its users do, with the registry stand-in of stubs/.
+        /// Runs telriLio.exe as its users do, with the registry stand-in of stubs/ unless another
+        /// registry folder is given, and returns its exit code. The working directory is stubs/,
+        /// where csc.exe is looked up when the registry has no entry.
         /// </summary>
-        public static void RunProgram(params string[] args)
+        public static int RunProgram(string[] args, string registry = null)
         {
             var startInfo = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "telriLio.exe"), string.Join(" ", args.Select(a => "\"" + a + "\"")));
             startInfo.UseShellExecute = false;
-            startInfo.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Repository, "stubs", "registry");
+            startInfo.WorkingDirectory = Path.Combine(Repository, "stubs");
+            startInfo.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry ?? Path.Combine(Repository, "stubs", "registry");
             using (Process process = Process.Start(startInfo))
             {
                 process.WaitForExit();
-                Assert.Equal(0, process.ExitCode);
+                return process.ExitCode;
             }
         }
 

@@ -84,14 +84,16 @@ namespace telriLio.Tests
         [Fact]
         public void GenerateResxWritesTheTranslationsBesideTheFolderOfTheirNamespace()
         {
-            using (FormMain form = OpenWindow(out string path))
+            // A list view item whose translation lacks the closing brace keeps the rest as its text.
+            using (FormMain form = OpenWindow(out string path, OldDocument.Replace("<resource-string><key>button2.Size</key>",
+                "<resource-string><key>listView1.Items</key><value>ListViewItem: {Open}</value><translation>ListViewItem: {Offnen</translation></resource-string><resource-string><key>button2.Size</key>")))
             {
                 string folder = Samples.NewFolder();
                 form.GenerateResx(folder);
                 using (var reader = new ResXResourceReader(Path.Combine(folder, "App", "Form1.de.resx")))
                 {
-                    var entries = reader.Cast<System.Collections.DictionaryEntry>().ToDictionary(e => (string)e.Key, e => e.Value);
-                    Assert.Equal(new Dictionary<string, object> { { "button1.Text", "&Schliessen" } }, entries);
+                    var entries = reader.Cast<System.Collections.DictionaryEntry>().ToDictionary(e => (string)e.Key, e => e.Value is ListViewItem item ? "ListViewItem " + item.Text : e.Value);
+                    Assert.Equal(new Dictionary<string, object> { { "button1.Text", "&Schliessen" }, { "listView1.Items", "ListViewItem Offnen" } }, entries);
                 }
             }
         }
@@ -113,6 +115,12 @@ namespace telriLio.Tests
                 AssemblyName satellite = AssemblyName.GetAssemblyName(Path.Combine(folder, "App.resources.dll"));
                 Assert.Equal("de", satellite.CultureName);
                 Assert.Equal(new Version(1, 2, 0, 0), satellite.Version);
+            }
+
+            // A file version that no compiler takes is reported in the window, which stays open.
+            using (FormMain form = OpenWindow(out string path, OldDocument.Replace("1.2.0.0", "1.2.0.0 (beta)")))
+            {
+                Assert.Equal(new[] { "Generate DLLs" }, Samples.AnswerDialogs(() => form.GenerateDlls(Samples.NewFolder())));
             }
         }
 
@@ -144,7 +152,8 @@ namespace telriLio.Tests
             using (FormMain form = OpenWindow(out string path))
             {
                 string file = Path.Combine(Samples.NewFolder(), "refactoring.txt");
-                File.WriteAllText(file, ":: moved\nApp.exe/App.Form1.resources/button1.Text -> App.exe/App.Form3.resources/okButton.Text\n");
+                // A line without the arrow is skipped, and the lines after it still apply.
+                File.WriteAllText(file, ":: moved\nApp.exe/App.Form1.resources/button1.Text\nApp.exe/App.Form1.resources/button1.Text -> App.exe/App.Form3.resources/okButton.Text\n");
                 form.ApplyRefactoringFile(file);
                 Select(form, "App.exe/App.Form3.resources/NONE/okButton.Text");
                 Assert.Equal("&Schliessen", Samples.Find<TextBox>(form, "textTranslation").Text);
@@ -199,8 +208,14 @@ namespace telriLio.Tests
             File.WriteAllText(Path.Combine(source, "Forms", "Form1.Designer.cs"), "namespace App\r\n{\r\n    partial class Form1\r\n    {\r\n    }\r\n}\r\n");
             string resx = Path.Combine(source, "Forms", "Form1.resx");
             File.WriteAllText(resx, "<root><data name=\"button1.Text\" xml:space=\"preserve\"><value>&amp;Close</value></data><data name=\"button2.Text\"><value>Save {0} files</value></data></root>");
+            // A source file saved with LF line endings only.
+            File.WriteAllText(Path.Combine(source, "Form2.cs"), "namespace App\n{\n    public class Form2 : Form\n    {\n    }\n}\n");
+            string resx2 = Path.Combine(source, "Form2.resx");
+            File.WriteAllText(resx2, "<root><data name=\"buttonClose.Text\"><value>&amp;Close</value></data></root>");
             using (FormMain form = OpenWindow(out string path))
             {
+                Select(form, "App.exe/App.Form2.resources/NONE/buttonClose.Text");
+                Samples.Find<TextBox>(form, "textTranslation").Text = "S&chliessen";
                 Exception failure = null;
                 var captions = Samples.AnswerDialogs(form.PatchSourceStrings, dialog =>
                 {
@@ -230,6 +245,8 @@ namespace telriLio.Tests
             doc.Load(resx);
             Assert.Equal("&Schliessen", doc.SelectSingleNode("/root/data[@name='button1.Text']/value").InnerText);
             Assert.Equal("Save {0} files", doc.SelectSingleNode("/root/data[@name='button2.Text']/value").InnerText);
+            doc.Load(resx2);
+            Assert.Equal("S&chliessen", doc.SelectSingleNode("/root/data[@name='buttonClose.Text']/value").InnerText);
         }
     }
 }
