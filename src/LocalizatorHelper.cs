@@ -258,8 +258,8 @@ namespace telriLio
 		{
 			// Suggestions come only from shown text keys that need translation and already have
 			// one.
-			Func<ResourceString, bool> t = (rs) => ShowKey(rs, false) && rs.IsTranslationNeeded && !string.IsNullOrEmpty(rs.Translation);
-			List<ResourceString> allStrings = GetResourceStrings().Where(t).ToList();
+			Func<ResourceString, bool> isSuggestionSource = (rs) => ShowKey(rs, false) && rs.IsTranslationNeeded && !string.IsNullOrEmpty(rs.Translation);
+			List<ResourceString> allStrings = GetResourceStrings().Where(isSuggestionSource).ToList();
 			suggestions = GetAllSuggestions(allStrings);
 		}
 		public IEnumerable<string> FindSuggestions(string searchString)
@@ -312,7 +312,7 @@ namespace telriLio
 					{rs.FullNameInTree, rs}
 				};
 			};
-			Func<Dictionary<string, ResourceString>, Dictionary<string, ResourceString>> add2 = tranDicSuggestion =>
+			Func<Dictionary<string, ResourceString>, Dictionary<string, ResourceString>> AddToExistingDict = tranDicSuggestion =>
 			{
 				ResourceString existing = null;
 				tranDicSuggestion.TryGetValue(rs.FullNameInTree, out existing);
@@ -333,7 +333,7 @@ namespace telriLio
 			}
 			else
 			{
-				add2(tranDicSuggestion);
+				AddToExistingDict(tranDicSuggestion);
 			}
 		}
 
@@ -371,14 +371,14 @@ namespace telriLio
 			resourcesNew.ForEach(rs => dic.AddOrUpdate(rs.FullNameInTree, 2, (s, i) => 3));
 			var diff = dic.Where(d => d.Value != 3).Select(d => d.Key).ToList();
 			var diffString = string.Join(Environment.NewLine, diff);
-			var dic2 = new ConcurrentDictionary<string, ResourceString>();
-			resourcesNew.ForEach(rs => dic2.AddOrUpdate(rs.FullNameInTree, rs, (s, res) => res));
+			var resourcesNewByName = new ConcurrentDictionary<string, ResourceString>();
+			resourcesNew.ForEach(rs => resourcesNewByName.AddOrUpdate(rs.FullNameInTree, rs, (s, res) => res));
 
 			var sb = new StringBuilder();
 			diff.ForEach(d =>
 			{
 				ResourceString rs;
-				dic2.TryGetValue(d, out rs);
+				resourcesNewByName.TryGetValue(d, out rs);
 				sb.AppendLine(d + ":");
 				sb.AppendLine(rs.Value);
 				sb.AppendLine();
@@ -484,23 +484,23 @@ namespace telriLio
 			foreach(ResourceAssembly asm in assemblies)
 			{
 				var resourceFiles = asm.ResourceFiles.Where(x => x.IsResxSavable);
-				foreach(ResourceFile rs in resourceFiles)
+				foreach(ResourceFile rf in resourceFiles)
 				{
 					// Only translations that differ from the source value are written; identical
 					// text needs no satellite entry.
-					var resourceStrings = rs.ResourceStrings.Where(x=>x.HasTranslation && x.Translation != x.Value);
+					var resourceStrings = rf.ResourceStrings.Where(x=>x.HasTranslation && x.Translation != x.Value);
 					if(!resourceStrings.Any()) continue;
-					string directory = rs.GetResxDirectory(rootPath);
-					string filename = rs.GetResxFileName(Language);
+					string directory = rf.GetResxDirectory(rootPath);
+					string filename = rf.GetResxFileName(Language);
 					if(!Directory.Exists(directory))
 					{
 						Directory.CreateDirectory(directory);
 					}
-					using ResXResourceWriter wrtr = new ResXResourceWriter(rs.GetResxFullFilename(rootPath, Language));
-					foreach(ResourceString rss in resourceStrings)
+					using ResXResourceWriter wrtr = new ResXResourceWriter(rf.GetResxFullFilename(rootPath, Language));
+					foreach(ResourceString resourceString in resourceStrings)
 					{
-						string nm = rss.Key;
-						string val = rss.Translation;
+						string nm = resourceString.Key;
+						string val = resourceString.Translation;
 
 						wrtr.AddResource(nm, FixResourceTranslation(val));
 					}
@@ -514,20 +514,20 @@ namespace telriLio
 			foreach(ResourceAssembly asm in assemblies)
 			{
 				var resourceFiles = asm.ResourceFiles.Where(x => x.IsResxSavable);
-				foreach(ResourceFile rs in resourceFiles)
+				foreach(ResourceFile rf in resourceFiles)
 				{
 					// Skips files where no string needs a translation; the writing loop below
 					// further keeps only strings marked as translated.
-					var resourceStrings = rs.ResourceStrings.Where(x=> x.HasTranslation && x.IsTranslationNeeded);
+					var resourceStrings = rf.ResourceStrings.Where(x=> x.HasTranslation && x.IsTranslationNeeded);
 					if(!resourceStrings.Any())
 						continue;
 					string directory = ResourceFile.GetResourceDirectory(rootPath);
-					string filename = rs.GetResourceFileName(Language);
+					string filename = rf.GetResourceFileName(Language);
 					if(!Directory.Exists(directory))
 					{
 						Directory.CreateDirectory(directory);
 					}
-					using ResourceWriter writer = new ResourceWriter(rs.GetResourceFullFilename(rootPath, Language));
+					using ResourceWriter writer = new ResourceWriter(rf.GetResourceFullFilename(rootPath, Language));
 					foreach(ResourceString resourceString in resourceStrings.Where(s=>s.IsTranslated.Value))
 					{
 						string nm = resourceString.Key;
@@ -565,7 +565,7 @@ namespace telriLio
 		private object FixResourceTranslation(string resourceTranslation)
 		{
 			
-			var obj = (object)string.Empty;
+			object obj;
 			if(resourceTranslation.Contains("ListViewItem: {"))
 			{
 				obj = DeserializeListViewItem(resourceTranslation);
@@ -812,8 +812,7 @@ namespace telriLio
 				// at the first differing item or the end of the list.
 				for(var rs = rsRoot; rs != null && ResourceString.CompareRsKV(rsRoot, rs) == 0; rs = nextIndex < rsCount ? originalResourceStrings[nextIndex] : null)
 				{
-					var rstmp = rs; // to prevent closure
-					originalResourceStringRange.Add(rstmp);
+					originalResourceStringRange.Add(rs);
 					nextIndex++;
 				}
 
@@ -905,23 +904,23 @@ namespace telriLio
 			if(index < 0)
 				return ret;
 
-			bool isDifferent = false;
+			bool isEqual = false;
 
 			int indexBottom = index;
 
 			do
 			{
-				isDifferent = false;
+				isEqual = false;
 				if(indexBottom - 1 < 0)
 					break;
 				// Neighbours are compared with the hit item, not with itemToFind; within a run of
 				// equal items both give the same result.
 				if(comparer.Compare(sortedItems[index], sortedItems[indexBottom - 1]) == 0)
 				{
-					isDifferent = true;
+					isEqual = true;
 					indexBottom--;
 				}
-			}while(isDifferent);
+			}while(isEqual);
 
 
 			int cnt = sortedItems.Count;
@@ -929,15 +928,15 @@ namespace telriLio
 
 			do
 			{
-				isDifferent = false;
+				isEqual = false;
 				if(indexTop + 1 >= cnt)
 					break;
 				if(comparer.Compare(sortedItems[index], sortedItems[indexTop + 1]) == 0)
 				{
-					isDifferent = true;
+					isEqual = true;
 					indexTop++;
 				}
-			}while(isDifferent);
+			}while(isEqual);
 
 			for(int i = indexBottom; i <= indexTop; i++)
 			{
@@ -1050,12 +1049,12 @@ namespace telriLio
 			XmlNodeList rfs = RootElement.SelectNodes("//resource-file");
 			// The matched nodes are copied into a list first, because moving them while walking
 			// the live node list would disturb the iteration.
-			List<XmlNode> rfs2 = new List<XmlNode>();
+			List<XmlNode> rfsToMove = new List<XmlNode>();
 			foreach(XmlNode rf in rfs)
 			{
-				rfs2.Add(rf);
+				rfsToMove.Add(rf);
 			}
-			foreach(XmlNode rf in rfs2)
+			foreach(XmlNode rf in rfsToMove)
 			{
 				asmNode.AppendChild(rf);
 			}
@@ -1071,13 +1070,13 @@ namespace telriLio
 
 			XmlDocument newDoc = new XmlDocument();
 
-			XmlDeclaration xneekl = XmlDoc.FirstChild as XmlDeclaration;
-			XmlDeclaration newls = null;
-			if(xneekl == null)
-				newls = newDoc.CreateXmlDeclaration("1.0", "utf-16", null);
+			XmlDeclaration oldDeclaration = XmlDoc.FirstChild as XmlDeclaration;
+			XmlDeclaration newDeclaration = null;
+			if(oldDeclaration == null)
+				newDeclaration = newDoc.CreateXmlDeclaration("1.0", "utf-16", null);
 			else
-				newls = newDoc.CreateXmlDeclaration(xneekl.Version, xneekl.Encoding, null);
-			newDoc.AppendChild(newls);
+				newDeclaration = newDoc.CreateXmlDeclaration(oldDeclaration.Version, oldDeclaration.Encoding, null);
+			newDoc.AppendChild(newDeclaration);
 
 
 
@@ -1092,17 +1091,17 @@ namespace telriLio
 
 		private void DebugResourceStrings(IEnumerable<ResourceString> list)
 		{
-			var sbx = new List<string>();
+			var lines = new List<string>();
 			foreach(var s in list)
 			{
 				var k = s.Key.Replace("\t", "").Replace("\n", "").Replace("\r", "");
 				var v = s.Value.Replace("\t", "").Replace("\n", "").Replace("\r", "");
 				var fn = s.FileName.Replace("\t", "").Replace("\n", "").Replace("\r", "");
 				var t = s.Translation.Replace("\t", "").Replace("\n", "").Replace("\r", "");
-				sbx.Add($"{k}\t{v}\t{fn}\t{t}");
+				lines.Add($"{k}\t{v}\t{fn}\t{t}");
 			}
 
-			var x = string.Join("\n", sbx.ToArray());
+			var x = string.Join("\n", lines.ToArray());
 		}
 
 		internal void RunShortcutAssistantCheck(bool showOnlyErrorGroups = true,
@@ -1449,17 +1448,17 @@ namespace telriLio
 								if(sourceResKeyRegex.Match(rs.Key).Success)
 								{
 									var targetKey = sourceResKeyRegex.Replace(rs.Key, targetPath[2]);
-									var nn = rs.SeedNode.CloneNode(true);
+									var newNode = rs.SeedNode.CloneNode(true);
 									// The path "/key" is absolute, so on a detached clone it finds
 									// nothing; the key text is then left unchanged and the clone
 									// is still appended.
-									var xmlNode = nn.SelectSingleNode("/key");
+									var xmlNode = newNode.SelectSingleNode("/key");
 									if(xmlNode != null)
 									{
 										xmlNode.InnerText = targetKey;
 										replacementsOk++;
 									}
-									targetRf.SeedNode.AppendChild(nn);
+									targetRf.SeedNode.AppendChild(newNode);
 								}
 							}
 						}
@@ -1469,9 +1468,9 @@ namespace telriLio
 							if(sourceRs != null &&
 							   !targetRf.ResourceStrings.Where(s => s.Key == targetPath[2]).Any())
 							{
-								var nn = sourceRs.SeedNode.CloneNode(true);
-								nn["key"].InnerText = targetPath[2];
-								targetRf.SeedNode.AppendChild(nn);
+								var newNode = sourceRs.SeedNode.CloneNode(true);
+								newNode["key"].InnerText = targetPath[2];
+								targetRf.SeedNode.AppendChild(newNode);
 							}
 						}
 					}
