@@ -33,7 +33,7 @@ namespace telriLio.Documentation
             {
                 valuesTagCounter = content1.Values.Count;
                 Queue<KeyValuePair<string, string>> takenTexts = new Queue<KeyValuePair<string, string>>(content2.Values);
-                List<KeyValuePair<string, string>> surpriseTexts = new List<KeyValuePair<string, string>>(content1.Values);
+                List<KeyValuePair<string, string>> unmatchedTexts = new List<KeyValuePair<string, string>>(content1.Values);
                 while (takenTexts.Count > 0)
                 {
                     KeyValuePair<string, string> takenText = takenTexts.Dequeue();
@@ -41,13 +41,13 @@ namespace telriLio.Documentation
                     int shortestDistance = int.MaxValue;
                     double closestSimilarity = 0.0;
 
-                    foreach (KeyValuePair<string, string> surpriseText in surpriseTexts)
+                    foreach (KeyValuePair<string, string> candidateText in unmatchedTexts)
                     {
                         // Passing the longer string first keeps the distance matrix sized longer
                         // by shorter.
-                        int maxLength = takenText.Value.Length > surpriseText.Value.Length ? takenText.Value.Length : surpriseText.Value.Length;
-                        string stringA = (takenText.Value.Length > surpriseText.Value.Length) ? takenText.Value : surpriseText.Value;
-                        string stringB = (takenText.Value.Length > surpriseText.Value.Length) ? surpriseText.Value : takenText.Value;
+                        int maxLength = takenText.Value.Length > candidateText.Value.Length ? takenText.Value.Length : candidateText.Value.Length;
+                        string stringA = (takenText.Value.Length > candidateText.Value.Length) ? takenText.Value : candidateText.Value;
+                        string stringB = (takenText.Value.Length > candidateText.Value.Length) ? candidateText.Value : takenText.Value;
 
                         int distance = LevenshteinDistance(stringA, stringB);
 
@@ -55,24 +55,24 @@ namespace telriLio.Documentation
                         if (distance < shortestDistance)
                         {
                             shortestDistance = distance;
-                            closestText = surpriseText;
+                            closestText = candidateText;
                             // Example: texts of lengths 10 and 8 at distance 3 score (10 - 3) / 10
                             // = 0.7.
-                            closestSimilarity = ((double)(maxLength - shortestDistance) / (double)(maxLength));
+                            closestSimilarity = (double)(maxLength - shortestDistance) / maxLength;
                         }
                     }
                     if (closestText != null && closestSimilarity >= SimilarityThreshold)
                     {
                         similarity += closestSimilarity;
                         ContentMapping.Add(new Tuple<string, string>(takenText.Key, closestText.Value.Key));
-                        surpriseTexts.Remove(closestText.Value);
+                        unmatchedTexts.Remove(closestText.Value);
                     }
                 }
             }
             // The summed scores are averaged over the number of content1 texts, so unmatched texts
             // on either side lower the result.
             if (valuesTagCounter != 0)
-                similarity /= (double)valuesTagCounter;
+                similarity /= valuesTagCounter;
 
             return ContentMapping;
         }
@@ -91,7 +91,7 @@ namespace telriLio.Documentation
                                     ref List<string> Deleted)
         {
             Queue<KeyValuePair<string, string>> takenTexts = new Queue<KeyValuePair<string, string>>(OldValues);
-            List<KeyValuePair<string, string>> surpriseTexts = new List<KeyValuePair<string, string>>(NewValues);
+            List<KeyValuePair<string, string>> unmatchedTexts = new List<KeyValuePair<string, string>>(NewValues);
 
             while (takenTexts.Count > 0)
             {
@@ -100,17 +100,17 @@ namespace telriLio.Documentation
                 KeyValuePair<string, string>? closestText = null;
                 double closestSimilarity = 0.0;
 
-                foreach (KeyValuePair<string, string> surpriseText in surpriseTexts)
+                foreach (KeyValuePair<string, string> candidateText in unmatchedTexts)
                 {
-                    int maxLength = (surpriseText.Value.Length > takenText.Value.Length) ? surpriseText.Value.Length : takenText.Value.Length;
-                    int distance = LevenshteinDistance((surpriseText.Value.Length > takenText.Value.Length) ? surpriseText.Value : takenText.Value, 
-                                                            (surpriseText.Value.Length > takenText.Value.Length) ? takenText.Value : surpriseText.Value);
+                    int maxLength = (candidateText.Value.Length > takenText.Value.Length) ? candidateText.Value.Length : takenText.Value.Length;
+                    int distance = LevenshteinDistance((candidateText.Value.Length > takenText.Value.Length) ? candidateText.Value : takenText.Value, 
+                                                            (candidateText.Value.Length > takenText.Value.Length) ? takenText.Value : candidateText.Value);
 
                     if (distance < shortestDistance)
                     {
-                        closestText = surpriseText;
+                        closestText = candidateText;
                         shortestDistance = distance;
-                        closestSimilarity = ((double)(maxLength - shortestDistance) / (double)(maxLength));
+                        closestSimilarity = (double)(maxLength - shortestDistance) / maxLength;
                     }
                 }
                 if (closestText != null && closestSimilarity >= SimilarityThreshold)
@@ -119,12 +119,12 @@ namespace telriLio.Documentation
                         Same.Add(takenText.Key, closestText.Value.Key);
                     else
                         Modified.Add(takenText.Key, closestText.Value.Key);
-                    surpriseTexts.Remove(closestText.Value);
+                    unmatchedTexts.Remove(closestText.Value);
                 }
                 else
                     Deleted.Add(takenText.Key);
             }
-            foreach (KeyValuePair<string, string> item in surpriseTexts)
+            foreach (KeyValuePair<string, string> item in unmatchedTexts)
             {
                 Created.Add(item.Key, item.Value);
             }

@@ -135,7 +135,7 @@ namespace telriLio.Documentation
             }
 
             if (ReferencePairMapping.Count + TemplatePairMapping.Count > 0)
-                return (double)attachedTags / ((double)(ReferencePairMapping.Count + TemplatePairMapping.Count));
+                return (double)attachedTags / (ReferencePairMapping.Count + TemplatePairMapping.Count);
             else
                 return 0;
         }

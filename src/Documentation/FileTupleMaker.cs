@@ -40,11 +40,11 @@ namespace telriLio.Documentation
             
             // Only files in the target TOC become tuples. Reference files missing from the target
             // are ignored.
-            List<string> otherFiles = GetAllFiles(TargetTemplate);
+            List<string> targetFiles = GetAllFiles(TargetTemplate);
 
             Files = new List<FileTuple>();
             
-            foreach (string file in otherFiles)
+            foreach (string file in targetFiles)
             {
                 Files.Add(new FileTuple(String.Empty, string.Empty, System.IO.Path.Combine(TargetTemplate, file)));
             }
@@ -86,15 +86,15 @@ namespace telriLio.Documentation
         /// Throws when the folder has no primary TOC. The returned list is the links found in the
         /// TOC, followed by the TOC file itself.
         /// </summary>
-        private List<string> GetAllFiles(string Path1)
+        private List<string> GetAllFiles(string folder)
         {
-            if (!System.IO.File.Exists(System.IO.Path.Combine(Path1, TOC_PROJECT)))
+            if (!System.IO.File.Exists(System.IO.Path.Combine(folder, TOC_PROJECT)))
             {
-                throw new Exception(string.Format("TOC Project file not exists : {0}", System.IO.Path.Combine(Path1, TOC_PROJECT)));
+                throw new Exception(string.Format("TOC Project file not exists : {0}", System.IO.Path.Combine(folder, TOC_PROJECT)));
             }
 
             XmlDocument xmlDoc = new XmlDocument();
-            xmlDoc.Load(System.IO.Path.Combine(Path1, TOC_PROJECT));
+            xmlDoc.Load(System.IO.Path.Combine(folder, TOC_PROJECT));
             List<string> files = GetAllFiles(xmlDoc);
             files.Add(TOC_PROJECT);
             return files;

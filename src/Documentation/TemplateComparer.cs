@@ -88,7 +88,7 @@ namespace telriLio.Documentation
                 }
             }
             // When both dictionaries are empty this is 0/0 and the similarity is NaN.
-            similarity = (double)valuesTagsCounter / (double)(Values1.Count + Values2.Count);
+            similarity = (double)valuesTagsCounter / (Values1.Count + Values2.Count);
 
             return TemplateMapping;
         }
@@ -113,7 +113,7 @@ namespace telriLio.Documentation
             similarity += (enKey[1].Equals(csKey[1]) ? TypeWeight : 0.0);
             // Lengths are normalised to each side's longest text. Example: 40/100 against 50/120
             // differ by about 0.017, under 0.2, so 0.2 is added.
-            similarity += (Math.Abs(((double)en.Value.Length / (double)enMaxLength) - ((double)cs.Value.Length / (double)csMaxLength)) < LengthWeight ? LengthWeight : 0.0);
+            similarity += (Math.Abs(((double)en.Value.Length / enMaxLength) - ((double)cs.Value.Length / csMaxLength)) < LengthWeight ? LengthWeight : 0.0);
             return similarity;
         }
 
