@@ -212,7 +212,7 @@ namespace telriLio
                 { res.Add(chars[i]); }
             }
 
-            return res = res.Distinct().ToList();
+            return res.Distinct().ToList();
         }
 
         public bool HasDuplicitShortcut(ResourceString rs)
@@ -249,8 +249,8 @@ namespace telriLio
             sb.Append(GroupPrefix + "Group: " + GroupName + ": ");
 
             //Append duplicit shortcut letters
-            string missing_in_translation = string.Join(", ", DuplicityLetters.Select(x => x.ToString()).ToArray());
-            sb.Append(string.IsNullOrEmpty(missing_in_translation) ? "No duplicit accelerator letters" : "Duplicit accelerator letters: (" + missing_in_translation + ")");
+            string duplicit_letters = string.Join(", ", DuplicityLetters.Select(x => x.ToString()).ToArray());
+            sb.Append(string.IsNullOrEmpty(duplicit_letters) ? "No duplicit accelerator letters" : "Duplicit accelerator letters: (" + duplicit_letters + ")");
             sb.Append(Environment.NewLine);
 
             foreach (var rs in ResourceStrings)
@@ -290,9 +290,9 @@ namespace telriLio
 
         public string PrintRSDuplicitShortcutInfo(ResourceString rs, bool verbose = false)
         {
-            string duplicity_verbose_str_verbose = $"Used shortcut ({GetShortcutLetter(rs)}) is duplicit for group: {GroupName}";
+            string duplicity_verbose_str = $"Used shortcut ({GetShortcutLetter(rs)}) is duplicit for group: {GroupName}";
             const string duplicity_non_verbose_str = " (DUPLICITY)";
-            string duplicity_str = verbose ? duplicity_verbose_str_verbose : duplicity_non_verbose_str;
+            string duplicity_str = verbose ? duplicity_verbose_str : duplicity_non_verbose_str;
 
             if (!HasDuplicitShortcut(rs))
             { return ""; }

@@ -59,20 +59,20 @@ namespace telriLio.Parsers
 
         public void GetFilesToTranslate(string folderPath)
         {
-            string[] Files = Directory.GetFiles(folderPath, "*.html");
+            string[] htmlFiles = Directory.GetFiles(folderPath, "*.html");
             // On Windows a three-letter extension pattern also matches longer extensions, so the
             // .html files found above are left out here.
-            string[] Files2 = Directory.GetFiles(folderPath, "*.htm").Where(f => Path.GetExtension(f).Equals(".htm", StringComparison.OrdinalIgnoreCase)).ToArray();
-            string[] Files3 = Directory.GetFiles(folderPath, "*.fltoc");
-            foreach (var f in Files)
+            string[] htmFiles = Directory.GetFiles(folderPath, "*.htm").Where(f => Path.GetExtension(f).Equals(".htm", StringComparison.OrdinalIgnoreCase)).ToArray();
+            string[] tocFiles = Directory.GetFiles(folderPath, "*.fltoc");
+            foreach (var f in htmlFiles)
             {
                 FoundFiles.Add(new FolderFilePair { FileName = Path.GetFileName(f), FolderName = folderPath });
             }
-            foreach (var f in Files2)
+            foreach (var f in htmFiles)
             {
                 FoundFiles.Add(new FolderFilePair { FileName = Path.GetFileName(f), FolderName = folderPath });
             }
-            foreach (var f in Files3)
+            foreach (var f in tocFiles)
             {
                 FoundFiles.Add(new FolderFilePair { FileName = Path.GetFileName(f), FolderName = folderPath });
             }
