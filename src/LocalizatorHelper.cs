@@ -496,15 +496,15 @@ namespace telriLio
 					{
 						Directory.CreateDirectory(directory);
 					}
-					using ResXResourceWriter wrtr = new ResXResourceWriter(rf.GetResxFullFilename(rootPath, Language));
+					using ResXResourceWriter writer = new ResXResourceWriter(rf.GetResxFullFilename(rootPath, Language));
 					foreach(ResourceString resourceString in resourceStrings)
 					{
 						string nm = resourceString.Key;
 						string val = resourceString.Translation;
 
-						wrtr.AddResource(nm, FixResourceTranslation(val));
+						writer.AddResource(nm, FixResourceTranslation(val));
 					}
-					wrtr.Close();
+					writer.Close();
 				}
 			}
 		}

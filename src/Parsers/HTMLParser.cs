@@ -58,7 +58,7 @@ namespace telriLio.Parsers
         private string ParseHTML()
         {
             bool addContent = false;
-            string temp = string.Empty;
+            string gatheredText = string.Empty;
             using (XmlReader reader = XmlReader.Create(FullFileName))
             {
                 while (reader.Read())
@@ -75,16 +75,16 @@ namespace telriLio.Parsers
                                 if (safeTags.Contains(reader.Name.ToLower()))
                                 {
                                     addContent = true;
-                                    temp += reader.IsEmptyElement ? String.Format(" <{0}{1}/> ", reader.Name, GetAttribute(reader)) : String.Format(" <{0}{1}> ", reader.Name, GetAttribute(reader));
+                                    gatheredText += reader.IsEmptyElement ? String.Format(" <{0}{1}/> ", reader.Name, GetAttribute(reader)) : String.Format(" <{0}{1}> ", reader.Name, GetAttribute(reader));
                                 }
                                 else
                                 {
                                     addContent = false;
                                     // Text gathered before a nested block element becomes its own
                                     // value and placeholder, as text before an end tag does.
-                                    if (!string.IsNullOrEmpty(temp))
-                                        AddGatheredText(temp, reader.Depth);
-                                    temp = string.Empty;
+                                    if (!string.IsNullOrEmpty(gatheredText))
+                                        AddGatheredText(gatheredText, reader.Depth);
+                                    gatheredText = string.Empty;
                                     lastElement = reader.Name;
                                     if (reader.IsEmptyElement)
                                         Template.AppendLine(String.Format("{1}<{0}{2}/>", reader.Name, GetTabShift(reader.Depth), GetAttribute(reader)));
@@ -99,22 +99,22 @@ namespace telriLio.Parsers
                                 {
                                     if (safeTags.Contains(reader.Name.ToLower()))
                                     {
-                                        temp += String.Format(" </{0}> ", reader.Name);
+                                        gatheredText += String.Format(" </{0}> ", reader.Name);
                                     }
                                     else
                                     {
-                                        AddGatheredText(temp, reader.Depth);
-                                        temp = string.Empty;
+                                        AddGatheredText(gatheredText, reader.Depth);
+                                        gatheredText = string.Empty;
                                         addContent = false;
                                         Template.AppendLine(String.Format("{1}</{0}>", reader.Name, GetTabShift(reader.Depth)));
                                     }
                                 }
                                 else
                                 {
-                                    if (!string.IsNullOrEmpty(temp))
+                                    if (!string.IsNullOrEmpty(gatheredText))
                                     {
-                                        AddGatheredText(temp, reader.Depth);
-                                        temp = string.Empty;
+                                        AddGatheredText(gatheredText, reader.Depth);
+                                        gatheredText = string.Empty;
                                     }
                                     Template.AppendLine(String.Format("{1}</{0}>", reader.Name, GetTabShift(reader.Depth)));
                                 }
@@ -129,7 +129,7 @@ namespace telriLio.Parsers
                                 Regex Rgx = new Regex(@"\s+");
                                 // Text is re-escaped because the reader has already unescaped
                                 // entities and the value is pasted back into markup on rebuild.
-                                temp += SecurityElement.Escape(Rgx.Replace(reader.Value.Trim(), " "));
+                                gatheredText += SecurityElement.Escape(Rgx.Replace(reader.Value.Trim(), " "));
                                 break;
                             }
                         case (XmlNodeType.XmlDeclaration):
@@ -148,13 +148,13 @@ namespace telriLio.Parsers
         /// Adds the gathered text as a value and puts its placeholder "#key#" in the template,
         /// where it is replaced on rebuild.
         /// </summary>
-        private void AddGatheredText(string temp, int depth)
+        private void AddGatheredText(string gatheredText, int depth)
         {
             string newTag = GetUniqueName();
             Template.AppendLine(String.Format("{1}#{0}#", newTag, GetTabShift(depth)));
 
             Regex Rgx = new Regex(@"\s+");
-            string value = Rgx.Replace(temp.Trim(), " ");
+            string value = Rgx.Replace(gatheredText.Trim(), " ");
             // Add throws on a duplicate key; the ever-increasing counter keeps keys distinct.
             Values.Add(newTag, value);
         }
@@ -297,7 +297,7 @@ namespace telriLio.Parsers
 
         public static string Recontruct(XmlNode fileNode)
         {
-            string temp = Encoding.UTF32.GetString(Convert.FromBase64String(fileNode["file-template"].InnerText));
+            string template = Encoding.UTF32.GetString(Convert.FromBase64String(fileNode["file-template"].InnerText));
 
             XmlNodeList nodes = fileNode.SelectNodes("resource-string");
 
@@ -319,10 +319,10 @@ namespace telriLio.Parsers
             {
                 // Plain text replace of each "#key#"; a translated value that itself contains
                 // another "#key#" may be replaced again by a later key.
-                temp = temp.Replace(String.Format("#{0}#", val.Key), val.Value);
+                template = template.Replace(String.Format("#{0}#", val.Key), val.Value);
             }
 
-            return temp;
+            return template;
         }
 
         #endregion
