@@ -248,13 +248,13 @@ namespace telriLio
         {
             // Written straight into rootPath under a fixed name, so two assemblies saved into the
             // same root at once would overwrite each other's file.
-            var n = Path.Combine(rootPath, "AssemblyInfo.cs");
-            File.WriteAllLines(n, new string[]{
+            var assemblyInfoPath = Path.Combine(rootPath, "AssemblyInfo.cs");
+            File.WriteAllLines(assemblyInfoPath, new string[]{
                 $"[assembly: System.Reflection.AssemblyCulture(\"{language}\")]",
                 $"[assembly: System.Reflection.AssemblyVersion(\"{FileVersion}\")]",
                 $"[assembly: System.Reflection.AssemblyCopyright(\"{copyright}\")]"
         });
-            return n;
+            return assemblyInfoPath;
         }
 
         private string FindCscPath()
@@ -318,10 +318,10 @@ namespace telriLio
             int filenamePartsCnt = 2;
             if (string.IsNullOrEmpty(filePath)) return filenamePartsCnt;
 
-            foreach (var fA in fileAppenders)
+            foreach (var fileAppender in fileAppenders)
             {
                 // Contains is used, not EndsWith, so the appender may appear anywhere in the path.
-                if (filePath.Contains(fA)) return filenamePartsCnt + 1;
+                if (filePath.Contains(fileAppender)) return filenamePartsCnt + 1;
             }
             return filenamePartsCnt;
         }
