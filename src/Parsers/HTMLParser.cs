@@ -185,14 +185,9 @@ namespace telriLio.Parsers
                             {
                                 if (!string.IsNullOrEmpty(reader.Value.Trim()))
                                 {
-                                    string newTag = GetUniqueName();
-                                    Template.AppendLine(String.Format("{1}#{0}#", newTag, GetTabShift(reader.Depth)));
-
-                                    Regex Rgx = new Regex(@"\s+");
                                     // Re-escaped as in ParseHTML, since the value is pasted back
                                     // into markup on rebuild.
-                                    string value = SecurityElement.Escape(Rgx.Replace(reader.Value.Trim(), " "));
-                                    Values.Add(newTag, value);
+                                    AddGatheredText(SecurityElement.Escape(reader.Value), reader.Depth);
                                 }
                                 break;
                             }
